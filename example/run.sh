@@ -1,17 +1,21 @@
 #!/bin/bash
-# Plays the host for one part: builds, starts the stand-ins on the example's data and runs
-# example/<part>.csx with Mono's csharp. Run it under Xvfb: xvfb-run -a bash example/run.sh <part>
+# Plays the host for one part: builds, starts the stand-ins on a copy of the example's data and runs
+# example/<part>.csx with Mono's csharp, in that copy, with example/app.config as the host's settings.
+# Run it under Xvfb: xvfb-run -a bash example/run.sh <part>
 set -e
 cd "$(dirname "$0")/.."
 part=${1:?usage: example/run.sh <part>}
 dotnet build Backend.sln -nologo -v q -clp:ErrorsOnly
-export LANG=de_DE MONO_IOMAP=all ODBCINI="$PWD/example/odbc.ini" EXAMPLE="$PWD/example"
+export ROOT=$PWD LANG=de_DE MONO_IOMAP=all ODBCINI="$PWD/example/odbc.ini"
 export STANDIN=http://127.0.0.1:${STANDIN_PORT:-8765}
-data=$(mktemp -d)
-cp -r example/data/. "$data"
+work=$(mktemp -d)
+cp -r example/data "$work/data"
+cp /usr/lib/mono/4.5/csharp.exe "$work/"
+cp example/app.config "$work/csharp.exe.config"
 mkdir -p "$HOME/Dalnetia II"
-mono stubs/StandIn/bin/Debug/net48/StandIn.exe "${STANDIN_PORT:-8765}" "$data" &
+mono stubs/StandIn/bin/Debug/net48/StandIn.exe "${STANDIN_PORT:-8765}" "$work/data" &
 pid=$!
-trap 'kill $pid; rm -rf "$data"' EXIT
+trap 'kill $pid; rm -rf "$work"' EXIT
 sleep 2
-csharp "example/$part.csx"
+cd "$work"
+mono csharp.exe "$ROOT/example/$part.csx"

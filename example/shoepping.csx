@@ -1,5 +1,5 @@
 // The host's part for Shoepping: read the orders, confirm one, report a shipment.
-LoadAssembly("006_Shoepping/bin/Debug/net48/Shoepping.dll");
+LoadAssembly(Environment.GetEnvironmentVariable("ROOT") + "/006_Shoepping/bin/Debug/net48/Shoepping.dll");
 using Shoepping;
 var ws = new WebService();
 ws.ServerUrl = Environment.GetEnvironmentVariable("STANDIN") + "/shoepping";
@@ -24,7 +24,7 @@ ws.SetEntryValue("Name", "Wanderschuh Alpin", 1);
 ws.SetEntryValue("Sku", "ART-200", 2);
 ws.SetEntryValue("Quantity", 1.0, 2);
 ws.SetEntryValue("Name", "Schuhcreme", 2);
-Console.WriteLine("UpdateTrackingNr: " + ws.UpdateTrackingNr("TRK-4711", "SH-1001", Environment.GetEnvironmentVariable("EXAMPLE") + "/data/invoice.pdf"));
+Console.WriteLine("UpdateTrackingNr: " + ws.UpdateTrackingNr("TRK-4711", "SH-1001", "data/invoice.pdf"));
 Console.WriteLine("UpdateTrackingNr without invoice: " + ws.UpdateTrackingNr("TRK-4712", "SH-1002", ""));
 Console.WriteLine("Unknown order: " + ws.ConfirmOrder("SH-9999"));
 ws.GetOrderList("2026-11-01", 0);
