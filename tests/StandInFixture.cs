@@ -4,6 +4,9 @@ using System.Net;
 using System.Net.Sockets;
 using StandIn;
 
+// The host drives the parts from one thread; so do the tests.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Backend.Tests
 {
     /// <summary>Starts the stand-in servers in-process on a free port, on a fresh copy of example/data.</summary>

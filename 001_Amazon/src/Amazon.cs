@@ -163,7 +163,7 @@ namespace Amazon
         /// <summary>
         /// On success StatusCode is set to "200" without reading it from the response; on a service
         /// error it holds the error's HTTP status and XML holds the error body. Either way the
-        /// method returns XML. The opened file stream is not closed here.
+        /// method returns XML. The file is closed afterwards, so the same file can be sent again.
         /// </summary>
         public string SubmitFeed(string FeedType,string FilePath)
         {
@@ -190,6 +190,7 @@ namespace Amazon
                 StatusCode = ex.StatusCode.ToString();
                 XML = ex.XML;
             }
+            request.FeedContent.Close();
             return XML;
         }
         
@@ -253,6 +254,7 @@ namespace Amazon
                     StatusCode = ex.StatusCode.ToString();
                     
                 }
+                request.FeedContent.Close();
 
                 return XML;
         }

@@ -1,0 +1,21 @@
+// The host's part for Amazon: reports and feeds against the MWS stand-in.
+LoadAssembly(Environment.GetEnvironmentVariable("ROOT") + "/001_Amazon/bin/Debug/net48/Amazon.dll");
+using Amazon;
+var ws = new WebService();
+ws.accessKeyId = "AKIAEXAMPLE";
+ws.secretAccessKey = "secret";
+ws.merchantId = "A1MERCHANT";
+ws.marketplaceId = "A1PA6795UKMFR9";
+ws.applicationName = "Warenwirtschaft";
+ws.applicationVersion = "2.0";
+ws.ServiceURL = Environment.GetEnvironmentVariable("STANDIN") + "/mws/";
+ws.CreateService();
+Console.WriteLine("GetReportCount: " + ws.GetReportCount());
+Console.WriteLine("RequestReport: " + ws.RequestReport());
+Console.WriteLine("GetReportList: " + ws.GetReportList());
+Console.WriteLine("GetReportCount: " + ws.GetReportCount());
+Console.WriteLine("SubmitFeed 1: " + ws.SubmitFeed("_POST_PRODUCT_PRICING_DATA_", "data/feeds/price.xml") + " StatusCode " + ws.StatusCode);
+Console.WriteLine("SubmitFeed 2: " + ws.SubmitFeed("_POST_FLAT_FILE_INVLOADER_DATA_", "data/feeds/inventory.txt") + " StatusCode " + ws.StatusCode);
+Console.WriteLine("UploadPDFInvoice: " + ws.UploadPDFInvoice("data/invoice.pdf", "302-1234567-1234567", "RE-2026-001", 119.5, 19.08, "_UPLOAD_VAT_INVOICE_") + " StatusCode " + ws.StatusCode);
+Console.WriteLine("UploadPDFInvoice total 0: " + ws.UploadPDFInvoice("data/invoice.pdf", "302-1234567-1234568", "RE-2026-002", 0, 0, "_UPLOAD_VAT_INVOICE_") + " StatusCode " + ws.StatusCode);
+Console.WriteLine("Refused feed: " + ws.SubmitFeed("kein Feedtyp", "data/feeds/price.xml") + " StatusCode " + ws.StatusCode);
