@@ -33,6 +33,10 @@ namespace Dalnetia
         private string grdName { get; set; }
         private string Fontsize { get; set; }
         private string Grdtype { get; set; }
+        /// <summary>
+        /// The column list that the XAML declares as the resource LayoutData.
+        /// </summary>
+        private ColumnCollection LayoutData => (ColumnCollection)Resources["LayoutData"];
         public SpaltenEdit()
         {
             this.InitializeComponent();

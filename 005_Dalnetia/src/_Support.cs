@@ -61,8 +61,8 @@ namespace Dalnetia {
                   element.Paint = g.Attributes.GetNamedItem( "paint" ).Value;
                   element.Editortype = g.Attributes.GetNamedItem( "editortype" ) == null
                     ? 0 : Convert.ToInt32( g.Attributes.GetNamedItem( "editortype" ).Value );
-                  element.Highlight = g.Attributes.GetNamedItem( "heighlight" ) == null
-                    ? "" : g.Attributes.GetNamedItem( "heighlight" ).Value;
+                  element.Highlight = g.Attributes.GetNamedItem( "highlight" ) == null
+                    ? "" : g.Attributes.GetNamedItem( "highlight" ).Value;
                   element.Key = g.Attributes.GetNamedItem( "key" ) == null
                     ? "" : g.Attributes.GetNamedItem( "key" ).Value;
                   element.Fontsize = g.Attributes.GetNamedItem( "fontsize" ) == null

@@ -18,3 +18,16 @@ namespace Dalnetia.xRechnung
         bool Export(string sJson, string xPath);
     }
 }
+
+namespace Dalnetia.xRechnung
+{
+    /// <summary>
+    /// COM event interface of Export; it raises no events.
+    /// </summary>
+    [System.Runtime.InteropServices.Guid("1D2E3F40-5A6B-4C7D-8E9F-A0B1C2D3E410")]
+    [System.Runtime.InteropServices.ComVisible(true)]
+    [System.Runtime.InteropServices.InterfaceType(System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
+    public interface IXRechnungExport_Events
+    {
+    }
+}
