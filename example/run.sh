@@ -7,13 +7,16 @@ cd "$(dirname "$0")/.."
 part=${1:?usage: example/run.sh <part>}
 dotnet build Backend.sln -nologo -v q -clp:ErrorsOnly
 export ROOT=$PWD LANG=de_DE MONO_IOMAP=all ODBCINI="$PWD/example/odbc.ini"
-export STANDIN=http://127.0.0.1:${STANDIN_PORT:-8765}
+export STANDIN=http://127.0.0.1:8765
+# Selenium runs Debian's chromium and chromedriver through its own selenium-manager, offline
+export SE_OFFLINE=true SE_MANAGER_PATH=$(ls -d ~/.nuget/packages/selenium.webdriver/*/runtimes/linux-$(uname -m | sed 's/x86_64/x64/;s/aarch64/arm64/')/native/selenium-manager | tail -1)
+chmod +x "$SE_MANAGER_PATH"
 work=$(mktemp -d)
 cp -r example/data "$work/data"
 cp /usr/lib/mono/4.5/csharp.exe "$work/"
 cp example/app.config "$work/csharp.exe.config"
 mkdir -p "$HOME/Dalnetia II"
-mono stubs/StandIn/bin/Debug/net48/StandIn.exe "${STANDIN_PORT:-8765}" "$work/data" &
+mono stubs/StandIn/bin/Debug/net48/StandIn.exe 8765 "$work/data" &
 pid=$!
 trap 'kill $pid; rm -rf "$work"' EXIT
 sleep 2

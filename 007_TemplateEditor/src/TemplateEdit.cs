@@ -36,9 +36,10 @@ namespace TemplateEditor
         public bool Open()
         {
             var chromeOptions = new ChromeOptions();
-            // Escaping keeps spaces or '&' in either name from breaking the query string; a null
-            // name is sent as an empty value.
-            chromeOptions.AddArgument("--app=https://www.templates.example/ebay/template-editor.php?ident=" + Uri.EscapeDataString(this.ebayuser ?? "") + "&user=" + Uri.EscapeDataString(this.hyrekauser ?? ""));
+            // The editor's address comes from the setting TemplateEditorUrl. Escaping keeps spaces
+            // or '&' in either name from breaking the query string; a null name is sent as an empty
+            // value.
+            chromeOptions.AddArgument("--app=" + Properties.Settings.Default.TemplateEditorUrl + "?ident=" + Uri.EscapeDataString(this.ebayuser ?? "") + "&user=" + Uri.EscapeDataString(this.hyrekauser ?? ""));
             chromeOptions.AddArgument("--window-size=1620,780");
 
             var chromeService = ChromeDriverService.CreateDefaultService();

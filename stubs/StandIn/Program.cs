@@ -38,6 +38,7 @@ namespace StandIn
             Url = "http://127.0.0.1:" + port + "/";
             Add("shoepping", new ShoeppingService(), dataFolder);
             Add("mws", new MwsService(), dataFolder);
+            Add("templates", new TemplatesService(), dataFolder);
             listener.Prefixes.Add(Url);
         }
 

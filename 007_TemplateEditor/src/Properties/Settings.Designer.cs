@@ -12,5 +12,14 @@ namespace TemplateEditor.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://www.templates.example/ebay/template-editor.php")]
+        public string TemplateEditorUrl {
+            get {
+                return ((string)(this["TemplateEditorUrl"]));
+            }
+        }
     }
 }
