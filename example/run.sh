@@ -18,7 +18,10 @@ cp example/app.config "$work/csharp.exe.config"
 mkdir -p "$HOME/Dalnetia II"
 mono stubs/StandIn/bin/Debug/net48/StandIn.exe 8765 "$work/data" &
 pid=$!
-trap 'kill $pid; rm -rf "$work"' EXIT
+# a real SMTP server for SMTPMail; the mails land in the Maildir $work/mail
+/usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:2525 -c aiosmtpd.handlers.Mailbox "$work/mail" &
+smtp=$!
+trap 'kill $pid $smtp; rm -rf "$work"' EXIT
 sleep 2
 cd "$work"
 mono csharp.exe "$ROOT/example/$part.csx"

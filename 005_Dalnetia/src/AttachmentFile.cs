@@ -17,5 +17,13 @@ namespace Dalnetia
             this.Path = Path;
             this.BurnAfterReading = BurnAfterReading;
         }
+
+        /// <summary>
+        /// The file's path, as the SMTP log names the attachment.
+        /// </summary>
+        public override string ToString()
+        {
+            return Path;
+        }
     }
 }

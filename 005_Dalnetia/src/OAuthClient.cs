@@ -112,9 +112,9 @@ namespace Dalnetia
                 _WebClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
                 _WebClient.Headers.Add("User-Agent", "Dalnetia Warenwirtschaft (Language=dBase10)");
                 _WebClient.Headers.Add("accept", "application/xml");
-                // Building the header also sets normalizedParameters, which the download below
-                // appends. Timestamp and Nonce are used as they are set on the object;
-                // OAuthTimestamp and OAuthNonce can supply values.
+                // Building the header also sets normalizedURL and normalizedParameters, from which
+                // the download below builds its address. Timestamp and Nonce are used as they are
+                // set on the object; OAuthTimestamp and OAuthNonce can supply values.
                 _WebClient.Headers.Add("Authorization", OAuthRequestHeader(
                         this.URL,
                         ConsumerKey,
@@ -135,7 +135,7 @@ namespace Dalnetia
             }
             try
             {
-                this.Response = _WebClient.DownloadString(this.URL + "?" + this.normalizedParameters);
+                this.Response = _WebClient.DownloadString(this.normalizedURL + "?" + this.normalizedParameters);
                 // DownloadString returns only on a success response, so 200 is recorded.
                 this.Status = 200;
                 this.LastError = "";

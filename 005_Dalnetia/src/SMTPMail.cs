@@ -273,9 +273,8 @@ namespace Dalnetia
             Client.EnableSsl = this.SSL;
 
             Client.DeliveryMethod = SmtpDeliveryMethod.Network;
-            Client.UseDefaultCredentials = true;
-            // The later assignment decides the credentials. Swapping these two lines would replace
-            // User/Password with the default network credentials.
+            // User/Password are the credentials. Default network credentials are not asked for,
+            // as assigning Credentials would replace them anyway (and Mono has none).
             Client.Credentials = new System.Net.NetworkCredential(this.User, this.Password);
             MailMessage Message = new MailMessage();
             // A null or empty From throws here, outside any catch, so the exception reaches the

@@ -39,6 +39,7 @@ namespace StandIn
             Add("shoepping", new ShoeppingService(), dataFolder);
             Add("mws", new MwsService(), dataFolder);
             Add("templates", new TemplatesService(), dataFolder);
+            Add("oauth", new OAuthService(), dataFolder);
             listener.Prefixes.Add(Url);
         }
 
