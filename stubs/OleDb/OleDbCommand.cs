@@ -41,9 +41,10 @@ namespace System.Data.OleDb
             this.odbc = odbc;
         }
 
+        /// <summary>SQLite's ODBC driver takes no DECIMAL parameters: decimals go as doubles, as Jet stores them in dBase.</summary>
         public OdbcParameter AddWithValue(string parameterName, object value)
         {
-            return odbc.AddWithValue(parameterName, value);
+            return odbc.AddWithValue(parameterName, value is decimal ? (object)Convert.ToDouble(value) : value);
         }
     }
 

@@ -40,6 +40,7 @@ namespace StandIn
             Add("mws", new MwsService(), dataFolder);
             Add("templates", new TemplatesService(), dataFolder);
             Add("oauth", new OAuthService(), dataFolder);
+            Add("gambio", new GambioService(), dataFolder);
             listener.Prefixes.Add(Url);
         }
 
