@@ -208,6 +208,14 @@ namespace eBay
 		public string Value;
 	}
 
+	// A parameter of a sell form, picked in a template by <EBAY_field;title>.
+	class Param
+	{
+		public string SellFormTitle;
+		public string ParamText;
+		public string ParamValue;
+	}
+
 	static class MelvetorFunc
 	{
 		/// <summary>
