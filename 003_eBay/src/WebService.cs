@@ -787,7 +787,7 @@ namespace eBay
                         auction.COUNTRY = Enum.GetName(typeof(CountryCodeType), item.Country);
                         auction.CURRENCY = Enum.GetName(typeof(CurrencyCodeType), item.Currency);
                         auction.DESCRIPTION = item.Description;
-                        auction.DURATION = item.ListingDuration == "GTC" ? 999 : Convert.ToDecimal(item.ListingDuration);
+                        auction.DURATION = item.ListingDuration == "GTC" ? 999 : Convert.ToDecimal(item.ListingDuration.Replace("Days_", ""));
                         auction.GALLERYURL = new List<Picture>();
                         if (item.PictureDetails != null)
                         {
@@ -886,7 +886,7 @@ namespace eBay
                             auction.COUNTRY = Enum.GetName(typeof(CountryCodeType), item.Country);
                             auction.CURRENCY = Enum.GetName(typeof(CurrencyCodeType), item.Currency);
                             auction.DESCRIPTION = item.Description.Replace("'", "&&&").Replace("&&&", "´"); ;
-                            auction.DURATION = item.ListingDuration == "GTC" ? 999 : Convert.ToDecimal(item.ListingDuration);
+                            auction.DURATION = item.ListingDuration == "GTC" ? 999 : Convert.ToDecimal(item.ListingDuration.Replace("Days_", ""));
                             auction.GALLERYURL = new List<Picture>();
                             if (item.PictureDetails != null)
                             {
@@ -966,7 +966,7 @@ namespace eBay
                             auction.CONDITIONID = _item.ConditionID;
                             auction.COUNTRY = Enum.GetName(typeof(CountryCodeType), _item.Country);
                             auction.CURRENCY = Enum.GetName(typeof(CurrencyCodeType), _item.Currency);
-                            auction.DURATION = _item.ListingDuration == "GTC" ? 999 : Convert.ToDecimal(_item.ListingDuration);
+                            auction.DURATION = _item.ListingDuration == "GTC" ? 999 : Convert.ToDecimal(_item.ListingDuration.Replace("Days_", ""));
                             auction.GALLERYURL = new List<Picture>();
                             if (_item.PictureDetails != null)
                             {
@@ -1262,7 +1262,7 @@ namespace eBay
                                value = auction.GetType().GetField(tag).GetValue(auction).ToString();
                            }
                            else
-                           if (tag.Substring(0, 4) != "Foto")
+                           if (!tag.StartsWith("Foto"))
                            {
                                value = (string)auction.GetType().GetField(tag).GetValue(auction);
 
@@ -1346,7 +1346,7 @@ namespace eBay
             {
                 auction.VAT = item.VATDetails.VATPercent;
             }
-            auction.DURATION = item.ListingDuration == "GTC" ? 999 : Convert.ToDecimal(item.ListingDuration);
+            auction.DURATION = item.ListingDuration == "GTC" ? 999 : Convert.ToDecimal(item.ListingDuration.Replace("Days_", ""));
             auction.GALLERYURL = new List<Picture>();
             if (item.PictureDetails != null)
             {

@@ -41,6 +41,7 @@ namespace StandIn
             Add("templates", new TemplatesService(), dataFolder);
             Add("oauth", new OAuthService(), dataFolder);
             Add("gambio", new GambioService(), dataFolder);
+            Add("ebay", new EBayService(), dataFolder);
             listener.Prefixes.Add(Url);
         }
 

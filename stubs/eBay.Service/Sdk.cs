@@ -109,7 +109,8 @@ namespace eBay.Service.Util
 
         public static T Read<T>(string xml)
         {
-            using (var reader = new StringReader(xml)) return (T)new XmlSerializer(typeof(T), Core.Soap.Ns.EBay).Deserialize(reader);
+            var root = new XmlRootAttribute(typeof(T).Name.Substring(0, typeof(T).Name.Length - "Type".Length)) { Namespace = Core.Soap.Ns.EBay };
+            using (var reader = new StringReader(xml)) return (T)new XmlSerializer(typeof(T), null, new Type[0], root, Core.Soap.Ns.EBay).Deserialize(reader);
         }
 
         public static string Send(HttpWebRequest http, byte[] body)

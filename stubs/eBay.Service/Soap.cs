@@ -444,22 +444,22 @@ namespace eBay.Service.Core.Soap
         [XmlElement("Errors")] public ErrorTypeCollection Errors { get; set; } = new ErrorTypeCollection();
     }
 
-    [XmlRoot(Namespace = Ns.EBay)] public class GeteBayOfficialTimeResponseType : AbstractResponseType { }
-    [XmlRoot(Namespace = Ns.EBay)] public class GetApiAccessRulesResponseType : AbstractResponseType { [XmlElement("ApiAccessRule")] public ApiAccessRuleTypeCollection ApiAccessRule { get; set; } }
-    [XmlRoot(Namespace = Ns.EBay)] public class GetSessionIDResponseType : AbstractResponseType { public string SessionID { get; set; } }
-    [XmlRoot(Namespace = Ns.EBay)] public class FetchTokenResponseType : AbstractResponseType { public string eBayAuthToken { get; set; } }
-    [XmlRoot(Namespace = Ns.EBay)] public class GetOrdersResponseType : AbstractResponseType { [XmlArrayItem("Order")] public OrderTypeCollection OrderArray { get; set; } = new OrderTypeCollection(); public bool HasMoreOrders { get; set; } }
-    [XmlRoot(Namespace = Ns.EBay)] public class AddMemberMessageRTQResponseType : AbstractResponseType { }
-    [XmlRoot(Namespace = Ns.EBay)] public class CompleteSaleResponseType : AbstractResponseType { }
-    [XmlRoot(Namespace = Ns.EBay)] public class LeaveFeedbackResponseType : AbstractResponseType { public string FeedbackID { get; set; } }
-    [XmlRoot(Namespace = Ns.EBay)] public class EndItemResponseType : AbstractResponseType { public DateTime EndTime { get; set; } }
-    [XmlRoot(Namespace = Ns.EBay)] public class RelistFixedPriceItemResponseType : AbstractResponseType { public string ItemID { get; set; } }
-    [XmlRoot(Namespace = Ns.EBay)] public class ReviseFixedPriceItemResponseType : AbstractResponseType { public string ItemID { get; set; } }
-    [XmlRoot(Namespace = Ns.EBay)] public class AddFixedPriceItemResponseType : AbstractResponseType { public string ItemID { get; set; } public DateTime StartTime { get; set; } public DateTime EndTime { get; set; } }
-    [XmlRoot(Namespace = Ns.EBay)] public class GetMemberMessagesResponseType : AbstractResponseType { [XmlArrayItem("MemberMessageExchange")] public MemberMessageExchangeTypeCollection MemberMessage { get; set; } = new MemberMessageExchangeTypeCollection(); }
-    [XmlRoot(Namespace = Ns.EBay)] public class GetUserResponseType : AbstractResponseType { public UserType User { get; set; } }
-    [XmlRoot(Namespace = Ns.EBay)] public class GetMyeBaySellingResponseType : AbstractResponseType { public PaginatedItemArrayType ActiveList { get; set; } public PaginatedOrderTransactionArrayType SoldList { get; set; } public PaginatedItemArrayType UnsoldList { get; set; } }
-    [XmlRoot(Namespace = Ns.EBay)] public class GetItemResponseType : AbstractResponseType { public ItemType Item { get; set; } }
-    [XmlRoot(Namespace = Ns.EBay)] public class GetCategoriesResponseType : AbstractResponseType { [XmlArrayItem("Category")] public CategoryTypeCollection CategoryArray { get; set; } = new CategoryTypeCollection(); public double MinimumReservePrice { get; set; } }
-    [XmlRoot(Namespace = Ns.EBay)] public class UploadSiteHostedPicturesResponseType : AbstractResponseType { public SiteHostedPictureDetailsType SiteHostedPictureDetails { get; set; } }
+    public class GeteBayOfficialTimeResponseType : AbstractResponseType { }
+    public class GetApiAccessRulesResponseType : AbstractResponseType { [XmlElement("ApiAccessRule")] public ApiAccessRuleTypeCollection ApiAccessRule { get; set; } }
+    public class GetSessionIDResponseType : AbstractResponseType { public string SessionID { get; set; } }
+    public class FetchTokenResponseType : AbstractResponseType { public string eBayAuthToken { get; set; } }
+    public class GetOrdersResponseType : AbstractResponseType { [XmlArrayItem("Order")] public OrderTypeCollection OrderArray { get; set; } = new OrderTypeCollection(); public bool HasMoreOrders { get; set; } }
+    public class AddMemberMessageRTQResponseType : AbstractResponseType { }
+    public class CompleteSaleResponseType : AbstractResponseType { }
+    public class LeaveFeedbackResponseType : AbstractResponseType { public string FeedbackID { get; set; } }
+    public class EndItemResponseType : AbstractResponseType { public DateTime EndTime { get; set; } }
+    public class RelistFixedPriceItemResponseType : AbstractResponseType { public string ItemID { get; set; } }
+    public class ReviseFixedPriceItemResponseType : AbstractResponseType { public string ItemID { get; set; } }
+    public class AddFixedPriceItemResponseType : AbstractResponseType { public string ItemID { get; set; } public DateTime StartTime { get; set; } public DateTime EndTime { get; set; } }
+    public class GetMemberMessagesResponseType : AbstractResponseType { [XmlArrayItem("MemberMessageExchange")] public MemberMessageExchangeTypeCollection MemberMessage { get; set; } = new MemberMessageExchangeTypeCollection(); }
+    public class GetUserResponseType : AbstractResponseType { public UserType User { get; set; } }
+    public class GetMyeBaySellingResponseType : AbstractResponseType { public PaginatedItemArrayType ActiveList { get; set; } public PaginatedOrderTransactionArrayType SoldList { get; set; } public PaginatedItemArrayType UnsoldList { get; set; } }
+    public class GetItemResponseType : AbstractResponseType { public ItemType Item { get; set; } }
+    public class GetCategoriesResponseType : AbstractResponseType { [XmlArrayItem("Category")] public CategoryTypeCollection CategoryArray { get; set; } = new CategoryTypeCollection(); public double MinimumReservePrice { get; set; } }
+    public class UploadSiteHostedPicturesResponseType : AbstractResponseType { public SiteHostedPictureDetailsType SiteHostedPictureDetails { get; set; } }
 }
