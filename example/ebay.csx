@@ -44,3 +44,6 @@ var picture = Newtonsoft.Json.Linq.JObject.Parse(added)["pictures"][0]["filename
 Console.WriteLine("GetWebFile: " + ws.GetWebFile(picture, "bild.png") + ", " + new FileInfo("bild.png").Length + " bytes");
 Console.WriteLine("GetWebFile of a missing file: " + ws.GetWebFile(standin + "/ebay/pictures/fehlt.png", "fehlt.png"));
 Console.WriteLine(File.ReadAllText("log/eBayConnector"));
+// business policies: signs in through Chrome (the stand-in's sign-in page signs in by itself)
+ws.RestApiUrl = standin + "/ebay/sell/account/v1/";
+Console.WriteLine("GetUserProfiles: " + ws.GetUserProfiles());

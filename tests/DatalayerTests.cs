@@ -18,28 +18,10 @@ namespace Backend.Tests
             return "T" + Guid.NewGuid().ToString("N").Substring(0, 8);
         }
 
-        /// <summary>
-        /// Runs a dBase test in a new AppDomain with the test's settings: once Mono's System.Web has been used
-        /// (HttpUtility, by other tests), it takes the settings of its domain over and App.config is no longer read.
-        /// </summary>
-        private static void InFreshDomain(CrossAppDomainDelegate body)
-        {
-            var setup = new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile };
-            var domain = AppDomain.CreateDomain("dBase", null, setup);
-            try
-            {
-                domain.DoCallBack(body);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
-        }
-
         [Fact]
         public void DalnetiaDatabase_executes_statements_and_reports_errors()
         {
-            InFreshDomain(DalnetiaDatabase_body);
+            FreshDomain.Run(DalnetiaDatabase_body);
         }
 
         private static void DalnetiaDatabase_body()
@@ -60,7 +42,7 @@ namespace Backend.Tests
         [Fact]
         public void DalnetiaQuery_inserts_updates_and_selects_through_the_builders()
         {
-            InFreshDomain(DalnetiaQuery_body);
+            FreshDomain.Run(DalnetiaQuery_body);
         }
 
         private static void DalnetiaQuery_body()

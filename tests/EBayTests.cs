@@ -179,5 +179,25 @@ namespace Backend.Tests
             Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(target));
             Assert.Contains("404", ws.GetWebFile(standIn.Url("ebay/pictures/fehlt.png"), target));
         }
+
+        [Fact]
+        public void GetUserProfiles_signs_in_through_the_browser_and_reads_the_policies()
+        {
+            // the host's settings point eBay's sign-in and token endpoints at the stand-in
+            var config = Path.Combine(standIn.Data, "ebay.config");
+            File.WriteAllText(config, "<configuration><appSettings><add key=\"eBayOAuthWebEndpoint\" value=\"" + standIn.Url("ebay") + "\" />"
+                + "<add key=\"eBayOAuthApiEndpoint\" value=\"" + standIn.Url("ebay") + "\" /></appSettings></configuration>");
+            FreshDomain.Run(GetUserProfiles_body, config, standIn.Url("ebay"));
+        }
+
+        private static void GetUserProfiles_body()
+        {
+            var ws = new WebService { AppID = "Schuhhaus-App", CertID = "cert-123", DEVID = "dev", RuName = "ru", RestApiUrl = FreshDomain.Data + "/sell/account/v1/" };
+            var profiles = JObject.Parse(ws.GetUserProfiles())["profiles"];
+            Assert.Equal(3, profiles.Count());
+            Assert.Equal(new[] { "6185000001" }, profiles[0]["fulfillmentPolicies"].Select(p => (string)p["fulfillmentPolicyId"]));
+            Assert.Equal("6185000011", (string)profiles[1]["paymentPolicies"][0]["paymentPolicyId"]);
+            Assert.Equal("30 Tage Rückgabe", (string)profiles[2]["returnPolicies"][0]["name"]);
+        }
     }
 }

@@ -116,10 +116,5 @@ namespace StandIn
             var page = (int?)pagination?.Element(Ns + "PageNumber") ?? 1;
             return all.Skip((page - 1) * size).Take(size);
         }
-
-        private void HandleAuth(System.Net.HttpListenerContext ctx, string path, byte[] body)
-        {
-            Reply(ctx, 404, "text/plain", "not found: " + path);
-        }
     }
 }

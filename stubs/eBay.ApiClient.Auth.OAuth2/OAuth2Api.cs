@@ -26,6 +26,10 @@ namespace eBay.ApiClient.Auth.OAuth2
 
     public class OAuth2Api
     {
+        // Read once, with the class: on Mono, System.Web (HttpUtility) may take the settings of a domain over.
+        private static readonly string WebEndpoint = Setting("eBayOAuthWebEndpoint", "https://auth.ebay.com");
+        private static readonly string ApiEndpoint = Setting("eBayOAuthApiEndpoint", "https://api.ebay.com");
+
         private static string Setting(string key, string production)
         {
             return (ConfigurationManager.AppSettings[key] ?? production).TrimEnd('/');
@@ -38,7 +42,7 @@ namespace eBay.ApiClient.Auth.OAuth2
 
         public string GenerateUserAuthorizationUrl(OAuthEnvironment environment, IList<string> scopes, string state)
         {
-            return Setting("eBayOAuthWebEndpoint", "https://auth.ebay.com") + "/oauth2/authorize?client_id=" + HttpUtility.UrlEncode(Credential(environment, Constants.APP_ID))
+            return WebEndpoint + "/oauth2/authorize?client_id=" + HttpUtility.UrlEncode(Credential(environment, Constants.APP_ID))
                 + "&response_type=code&redirect_uri=" + HttpUtility.UrlEncode(Credential(environment, Constants.REDIRECT_URI))
                 + "&scope=" + HttpUtility.UrlEncode(string.Join(" ", scopes)) + (state == null ? "" : "&state=" + HttpUtility.UrlEncode(state));
         }
@@ -56,7 +60,7 @@ namespace eBay.ApiClient.Auth.OAuth2
         /// <summary>Posts the grant to the token endpoint with the app's Basic credentials and reads the tokens.</summary>
         private OAuthResponse Token(OAuthEnvironment environment, string form)
         {
-            var http = (HttpWebRequest)WebRequest.Create(Setting("eBayOAuthApiEndpoint", "https://api.ebay.com") + "/identity/v1/oauth2/token");
+            var http = (HttpWebRequest)WebRequest.Create(ApiEndpoint + "/identity/v1/oauth2/token");
             http.Method = "POST";
             http.ContentType = "application/x-www-form-urlencoded";
             http.Headers["Authorization"] = "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(Credential(environment, Constants.APP_ID) + ":" + Credential(environment, Constants.CERT_ID)));
