@@ -156,20 +156,9 @@ namespace StandIn
         /// <summary>multipart/form-data with the field filename and the file upload_product_image.</summary>
         private void Upload(HttpListenerContext ctx, byte[] body)
         {
-            var latin1 = Encoding.GetEncoding(28591);
-            var boundary = "--" + ctx.Request.ContentType.Split(new[] { "boundary=" }, StringSplitOptions.None)[1].Trim('"');
-            string name = null;
-            byte[] file = null;
-            foreach (var section in latin1.GetString(body).Split(new[] { boundary }, StringSplitOptions.None))
-            {
-                var split = section.IndexOf("\r\n\r\n");
-                if (split < 0) continue;
-                var head = section.Substring(0, split);
-                var content = section.Substring(split + 4);
-                content = content.EndsWith("\r\n") ? content.Substring(0, content.Length - 2) : content;
-                if (head.Contains("name=\"filename\"")) name = Encoding.UTF8.GetString(latin1.GetBytes(content));
-                if (head.Contains("name=\"upload_product_image\"") && head.Contains("filename=")) file = latin1.GetBytes(content);
-            }
+            var parts = Multipart(ctx, body).ToList();
+            var name = parts.Where(p => p.Key.Contains("name=\"filename\"")).Select(p => Encoding.UTF8.GetString(p.Value)).FirstOrDefault();
+            var file = parts.Where(p => p.Key.Contains("name=\"upload_product_image\"") && p.Key.Contains("filename=")).Select(p => p.Value).FirstOrDefault();
             if (name == null || file == null)
             {
                 Error(ctx, 400, "filename and upload_product_image are required");

@@ -17,6 +17,20 @@ namespace StandIn
 
         public abstract void Handle(HttpListenerContext ctx, string path, byte[] body);
 
+        /// <summary>The parts of a multipart/form-data body: each part's head and its bytes.</summary>
+        public static IEnumerable<KeyValuePair<string, byte[]>> Multipart(HttpListenerContext ctx, byte[] body)
+        {
+            var latin1 = Encoding.GetEncoding(28591);
+            var boundary = "--" + ctx.Request.ContentType.Split(new[] { "boundary=" }, StringSplitOptions.None)[1].Trim('"');
+            foreach (var section in latin1.GetString(body).Split(new[] { boundary }, StringSplitOptions.None))
+            {
+                var split = section.IndexOf("\r\n\r\n");
+                if (split < 0) continue;
+                var content = section.Substring(split + 4);
+                yield return new KeyValuePair<string, byte[]>(section.Substring(0, split), latin1.GetBytes(content.EndsWith("\r\n") ? content.Substring(0, content.Length - 2) : content));
+            }
+        }
+
         public static void Reply(HttpListenerContext ctx, int status, string contentType, string text)
         {
             var bytes = Encoding.UTF8.GetBytes(text ?? "");
