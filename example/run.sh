@@ -8,6 +8,8 @@ part=${1:?usage: example/run.sh <part>}
 dotnet build Backend.sln -nologo -v q -clp:ErrorsOnly
 export ROOT=$PWD LANG=de_DE MONO_IOMAP=all ODBCINI="$PWD/example/odbc.ini"
 export STANDIN=http://127.0.0.1:8765
+# the DSN ODBCTest stands on a PostgreSQL server of its own
+bash example/postgres.sh
 # Selenium runs Debian's chromium and chromedriver through its own selenium-manager, offline
 export SE_OFFLINE=true SE_MANAGER_PATH=$(ls -d ~/.nuget/packages/selenium.webdriver/*/runtimes/linux-$(uname -m | sed 's/x86_64/x64/;s/aarch64/arm64/')/native/selenium-manager | tail -1)
 chmod +x "$SE_MANAGER_PATH"

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    /// <summary>App.config names the dBase folder testdata\dbase; odbc.ini the DSN ODBCTest (both below the test's folder).</summary>
+    /// <summary>App.config names the dBase folder testdata\dbase (below the test's folder); odbc.ini the DSN ODBCTest (PostgreSQL).</summary>
     public class DatalayerTests
     {
         public DatalayerTests()
@@ -49,15 +49,17 @@ namespace Backend.Tests
         {
             var db = new DalnetiaDatabase();
             var table = NewTable();
-            db.ExecuteSQL("CREATE TABLE " + table + " (NR VARCHAR(10), NAME VARCHAR(40), MENGE DOUBLE, PREIS DOUBLE)");
+            db.ExecuteSQL("CREATE TABLE " + table + " (NR VARCHAR(10), NAME VARCHAR(40), MENGE DOUBLE, PREIS DOUBLE, AKTIV LOGICAL, AM DATE)");
             var q = new DalnetiaQuery(db);
             foreach (var nr in new[] { "1", "2" })
             {
                 var ins = new SQLInsert { Table = table };
                 ins.AddField("NR", nr);
-                ins.AddField("NAME", "O'Brien " + nr);
+                ins.AddField("NAME", "O'Brien Söhne " + nr);
                 ins.AddField("MENGE", 3);
                 ins.AddField("PREIS", 2.5);
+                ins.AddField("AKTIV", nr == "1");
+                ins.AddField("AM", new DateTime(2025, 12, 24));
                 Assert.True(q.Insert(ins));
             }
             var upd = new SQLUpdate { Table = table, Where = "NR = '2'" };
@@ -68,13 +70,19 @@ namespace Backend.Tests
             sel.AddField("NR", null);
             sel.AddField("NAME", null);
             sel.AddField("MENGE", null);
-            Assert.True(q.Select(sel + " ORDER BY NR"));
+            sel.AddField("AKTIV", null);
+            sel.AddField("AM", null);
+            sel.OrderBy = "NR DESC";
+            Assert.True(q.Select(sel.ToString()));
             Assert.Equal(2, q.Rowset.Count());
-            Assert.Equal("O'Brien 1", q.Rowset.Fields["NAME"]);
-            Assert.True(q.Rowset.Next());
+            Assert.Equal("O'Brien Söhne 2", q.Rowset.Fields["NAME"]);
             Assert.Equal(7.0, Convert.ToDouble(q.Rowset.Fields["MENGE"]));
+            Assert.Equal((object)false, q.Rowset.Fields["AKTIV"]);
+            Assert.True(q.Rowset.Next());
+            Assert.Equal((object)true, q.Rowset.Fields["AKTIV"]);
+            Assert.Equal((object)new DateTime(2025, 12, 24), q.Rowset.Fields["AM"]);
             Assert.False(q.Rowset.Next());
-            Assert.Equal("2", q.Rowset.Fields["NR"]);
+            Assert.Equal("1", q.Rowset.Fields["NR"]);
 
             sel.Where = "NR = '9'";
             Assert.False(q.Select(sel.ToString()));
@@ -100,10 +108,10 @@ namespace Backend.Tests
             upd.AddField("A", "x");
             upd.AddField("B", 0.12345);
             Assert.Equal("UPDATE ART SET A='x',B=0.1235 WHERE C = 42", upd.ToString());
-            var sel = new SQLSelect { Table = "ART", Where = "C = 1" };
+            var sel = new SQLSelect { Table = "ART", Where = "C = 1", OrderBy = "B DESC" };
             sel.AddField("A", null);
             sel.AddField("B", null);
-            Assert.Equal("SELECT A,B FROM ART WHERE C = 1", sel.ToString());
+            Assert.Equal("SELECT A,B FROM ART WHERE C = 1 ORDER BY B DESC", sel.ToString());
         }
 
         [Fact]
@@ -112,16 +120,26 @@ namespace Backend.Tests
             var db = new ODBCDatabase();
             Assert.Equal("", db.LastError);
             var table = NewTable();
-            Assert.True(db.ExecuteSQL("CREATE TABLE " + table + " (NR INTEGER, NAME VARCHAR(20))"));
-            Assert.True(db.ExecuteSQL("INSERT INTO " + table + " VALUES (1, 'Huber'), (2, 'Gruber')"));
+            Assert.True(db.ExecuteSQL("CREATE TABLE " + table + " (NR INTEGER, NAME VARCHAR(20), AKTIV BOOLEAN, AM DATE)"));
+            Assert.True(db.ExecuteSQL("INSERT INTO " + table + " VALUES (1, 'Huber', False, NULL)"));
+            var ins = new SQLInsert { Table = table };
+            ins.AddField("NR", 2);
+            ins.AddField("NAME", "Grüber & Söhne");
+            ins.AddField("AKTIV", true);
+            ins.AddField("AM", new DateTime(2025, 12, 24));
+            Assert.True(db.ExecuteSQL(ins.ToString()));
             var q = new ODBCQuery(db);
-            Assert.True(q.Select("SELECT NAME FROM " + table + " ORDER BY NR"));
+            Assert.True(q.Select("SELECT NAME, AKTIV, AM FROM " + table + " ORDER BY NR"));
             Assert.Equal(2, q.Rowset.Count());
             Assert.Equal("Huber", q.Rowset.Fields["NAME"]);
+            Assert.True(q.Rowset.Next());
+            Assert.Equal("Grüber & Söhne", q.Rowset.Fields["NAME"]);
+            Assert.Equal((object)true, q.Rowset.Fields["AKTIV"]);
+            Assert.Equal((object)new DateTime(2025, 12, 24), q.Rowset.Fields["AM"]);
             Assert.False(db.ExecuteSQL("SELEC 1"));
             Assert.Contains("syntax error", db.LastError);
             Assert.False(q.Select("SELECT * FROM FEHLT"));
-            Assert.Contains("FEHLT", q.LastError);
+            Assert.Contains("fehlt", q.LastError, StringComparison.OrdinalIgnoreCase);
             db.Close();
         }
     }

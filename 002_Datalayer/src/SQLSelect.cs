@@ -28,9 +28,9 @@ namespace Datalayer
         {
             if (Where.Length > 0)
                 return "SELECT " + string.Join(",", Fields) + " FROM " + Table
-                + " WHERE " + Where;
+                + " WHERE " + Where + (OrderBy.Length > 0 ? " ORDER BY " + OrderBy : "");
             else
-                return "SELECT " + string.Join(",", Fields) + " FROM " + Table;
+                return "SELECT " + string.Join(",", Fields) + " FROM " + Table + (OrderBy.Length > 0 ? " ORDER BY " + OrderBy : "");
         }
     }
 

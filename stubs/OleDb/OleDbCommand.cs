@@ -1,15 +1,41 @@
 // Stand-in for the Jet OLE DB provider (see OleDbConnection.cs): commands, parameters, readers, adapters.
 using System.Data.Odbc;
+using System.Globalization;
+using System.Text;
+using System.Text.RegularExpressions;
 
 namespace System.Data.OleDb
 {
+    /// <summary>What Jet reads in a statement's text, put as SQLite and its ODBC driver read it.</summary>
+    internal static class JetSql
+    {
+        private static readonly Regex LiteralOrLogical = new Regex(@"'(?:[^']|'')*'|\bLOGICAL\b", RegexOptions.IgnoreCase);
+
+        internal static string Text(string sql)
+        {
+            // A literal in the culture's date format (as DateTime.ToString() writes it) is a date to Jet: it goes
+            // as ISO, which the driver reads back as that date. dBase's LOGICAL type is BOOLEAN to the driver.
+            sql = LiteralOrLogical.Replace(sql, m =>
+            {
+                if (!m.Value.StartsWith("'"))
+                    return "BOOLEAN";
+                DateTime date;
+                return DateTime.TryParseExact(m.Value.Trim('\''), "G", CultureInfo.CurrentCulture, DateTimeStyles.None, out date)
+                    ? "'" + date.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'" : m.Value;
+            });
+            // The driver manager hands the text to the SQLite3 driver (no Unicode calls) in the locale's charset,
+            // ISO-8859-1 under LANG=de_DE, and SQLite keeps text as UTF-8: each byte of the UTF-8 form goes as one character.
+            return Encoding.Default is UTF8Encoding ? sql : Encoding.GetEncoding(28591).GetString(Encoding.UTF8.GetBytes(sql));
+        }
+    }
+
     public class OleDbCommand : IDisposable
     {
         internal readonly OdbcCommand Odbc;
 
         public OleDbCommand(string commandText, OleDbConnection connection)
         {
-            Odbc = new OdbcCommand(commandText, connection.Odbc);
+            Odbc = new OdbcCommand(JetSql.Text(commandText), connection.Odbc);
             Parameters = new OleDbParameterCollection(Odbc.Parameters);
         }
 
@@ -78,7 +104,7 @@ namespace System.Data.OleDb
 
         public OleDbDataAdapter(string selectCommandText, OleDbConnection selectConnection)
         {
-            odbc = new OdbcDataAdapter(selectCommandText, selectConnection.Odbc);
+            odbc = new OdbcDataAdapter(JetSql.Text(selectCommandText), selectConnection.Odbc);
         }
 
         public int Fill(DataSet dataSet)
