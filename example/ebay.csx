@@ -26,6 +26,7 @@ Console.WriteLine("AddFixedPriceItem: " + added);
 var itemId = Newtonsoft.Json.Linq.JObject.Parse(added)["itemid"].ToString();
 var listing = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText("data/ebay/listing.json"));
 listing["ITEMID"] = itemId; listing["BUYITPRICE"] = 109.0; listing["TITLE"] = "Trekkingschuh Gipfel - Aktion";
+listing["GALLERYURL"] = Newtonsoft.Json.Linq.JArray.Parse("[{\"Filename\":\"https://bilder.example/gipfel.jpg\"},{\"Filename\":\"data/ebay/schuh.png\"}]");
 Console.WriteLine("ReviseItem: " + ws.ReviseItem(listing.ToString()));
 Console.WriteLine("UpdateQuantity: " + ws.UpdateQuantity("{\"ItemID\":\"" + itemId + "\",\"Quantity\":7,\"QuantityAvailable\":7}"));
 Console.WriteLine("GetItemDetails: " + ws.GetItemDetails("{\"itemid\":\"" + itemId + "\"}"));

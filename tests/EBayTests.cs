@@ -60,12 +60,13 @@ namespace Backend.Tests
         public void GetOrders_lists_the_orders_of_the_period()
         {
             var orders = XElement.Parse(Create().GetOrders("2026-11-30T00:00:00", "2026-12-10T00:00:00", 1));
-            Assert.Equal("2", (string)orders.Element("OrderArrayCount"));
+            Assert.Equal("3", (string)orders.Element("OrderArrayCount"));
             var first = orders.Elements("Order").First();
             Assert.Equal("04-08155-11111", (string)first.Element("OrderID"));
             Assert.Equal("anna.huber%40example.de", (string)first.Element("Email"));
             Assert.Equal(new[] { "A-100", "A-200" }, first.Element("Items").Elements("Item").Select(i => (string)i.Element("SKU")));
             Assert.Equal("PAYPAL-7XY", (string)first.Element("ExternalTransactionID"));
+            Assert.Equal(new[] { "DE", "SE", "DE" }, orders.Elements("Order").Select(o => (string)o.Element("ShippingAddress").Element("Country")));
             Assert.Equal("A-100-42", (string)orders.Elements("Order").Last().Element("Items").Element("Item").Element("SKU"));
             Assert.Equal("0", (string)XElement.Parse(Create().GetOrders("2026-12-02T00:00:00", "2026-12-03T00:00:00", 1)).Element("OrderArrayCount"));
             Assert.Throws<ApiException>(() => Create("falsch").GetOrders("2026-11-30T00:00:00", "2026-12-10T00:00:00", 1));
@@ -120,7 +121,13 @@ namespace Backend.Tests
             var changed = Listing();
             changed["ITEMID"] = id;
             changed["TITLE"] = "Trekkingschuh Gipfel - Aktion";
+            changed["GALLERYURL"] = JArray.Parse("[{\"Filename\":\"https://bilder.example/gipfel.jpg\"}]");
+            changed["GALLERYURL"].Last.AddAfterSelf(((JArray)Listing()["GALLERYURL"])[0]);
             Assert.Equal("true", (string)JObject.Parse(ws.ReviseItem(changed.ToString()))["success"]);
+            var pictures = ebay.Item(id).Element(Ns + "PictureDetails").Elements(Ns + "PictureURL").Select(p => p.Value).ToList();
+            Assert.Equal(2, pictures.Count);
+            Assert.Equal(File.ReadAllBytes(Path.Combine(standIn.Data, "ebay", "schuh.png")), ebay.Pictures[pictures[0].Split('/').Last()]);
+            Assert.Equal("https://bilder.example/gipfel.jpg", pictures[1]);
             Assert.Equal("{\"success\":\"true\"}", ws.UpdateQuantity("{\"ItemID\":\"" + id + "\",\"Quantity\":0,\"QuantityAvailable\":0}"));
 
             var details = JObject.Parse(ws.GetItemDetails("{\"itemid\":\"" + id + "\"}"));

@@ -132,7 +132,7 @@ namespace eBay.Service.Call
         }
     }
 
-    /// <summary>The item calls: the item with its deleted fields; local pictures of PictureFileList are uploaded first.</summary>
+    /// <summary>The item calls: the item with its deleted fields; the pictures of PictureFileList are uploaded first and become the item's picture list.</summary>
     public abstract class ItemCall<TResponse> : ApiCall<TResponse> where TResponse : AbstractResponseType
     {
         protected ItemType item;
@@ -153,6 +153,7 @@ namespace eBay.Service.Call
             if (PictureFileList != null && PictureFileList.Count > 0)
             {
                 if (item.PictureDetails == null) item.PictureDetails = new PictureDetailsType();
+                item.PictureDetails.PictureURL = new StringCollection();
                 var pictures = new eBayPictureService(ApiContext);
                 foreach (var file in PictureFileList)
                     item.PictureDetails.PictureURL.Add(pictures.UpLoadSiteHostedPicture(new UploadSiteHostedPicturesRequestType(), file).SiteHostedPictureDetails.FullURL);
