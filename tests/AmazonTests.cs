@@ -58,6 +58,11 @@ namespace Backend.Tests
                 Assert.Equal(File.ReadAllBytes(file), feed.Content);
                 Assert.Equal("_POST_PRODUCT_PRICING_DATA_", feed.Type);
             }
+            var down = Create();
+            down.ServiceURL = "http://127.0.0.1:1/";
+            down.CreateService();
+            Assert.ThrowsAny<System.Net.WebException>(() => down.SubmitFeed("_POST_PRODUCT_PRICING_DATA_", file));
+            using (File.Open(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
         }
 
         [Fact]
@@ -73,6 +78,10 @@ namespace Backend.Tests
             Assert.Equal(File.ReadAllBytes(pdf), feed.Content);
             ws.UploadPDFInvoice(pdf, "302-2", "RE-2", 0, 0, "_UPLOAD_VAT_INVOICE_");
             Assert.Equal("metadata:OrderId=302-2;metadata:InvoiceNumber=RE-2", mws.Feeds.Last().Options);
+            ws.ServiceURL = "http://127.0.0.1:1/";
+            ws.CreateService();
+            Assert.ThrowsAny<System.Net.WebException>(() => ws.UploadPDFInvoice(pdf, "302-3", "RE-3", 0, 0, "_UPLOAD_VAT_INVOICE_"));
+            using (File.Open(pdf, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
         }
 
         [Fact]

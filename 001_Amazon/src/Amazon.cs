@@ -190,7 +190,10 @@ namespace Amazon
                 StatusCode = ex.StatusCode.ToString();
                 XML = ex.XML;
             }
-            request.FeedContent.Close();
+            finally
+            {
+                request.FeedContent.Close();
+            }
             return XML;
         }
         
@@ -254,7 +257,10 @@ namespace Amazon
                     StatusCode = ex.StatusCode.ToString();
                     
                 }
-                request.FeedContent.Close();
+                finally
+                {
+                    request.FeedContent.Close();
+                }
 
                 return XML;
         }
