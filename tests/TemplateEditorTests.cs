@@ -22,6 +22,12 @@ namespace Backend.Tests
             var t = new TemplateEdit { ebayuser = "schuh & mehr", hyrekauser = "Eva B.", title = "Wanderschuh 42" };
             Assert.True(t.Open());
             Assert.Equal("<div class=\"template\" data-ident=\"schuh & mehr\" data-user=\"Eva B.\"><h1>Wanderschuh 42</h1></div>", t.RetString());
+            // Without a title nothing is typed: the result is empty and the browser is closed.
+            var drivers = System.Diagnostics.Process.GetProcessesByName("chromedriver").Length;
+            var untitled = new TemplateEdit { ebayuser = "schuh & mehr", hyrekauser = "Eva B." };
+            Assert.True(untitled.Open());
+            Assert.Equal("", untitled.RetString());
+            Assert.Equal(drivers, System.Diagnostics.Process.GetProcessesByName("chromedriver").Length);
         }
     }
 }

@@ -50,10 +50,9 @@ namespace TemplateEditor
 
             IWebElement outputdiv = null;
 
-            driver.FindElement(By.Name("Artikelname")).SendKeys(this.title);
-
             try
             {
+                driver.FindElement(By.Name("Artikelname")).SendKeys(this.title);
 
                 // Polls once a second until the Output element exists and shows text.
                 while (true)
@@ -78,7 +77,7 @@ namespace TemplateEditor
             {
                 string test = ex.Message;
                 
-                // Any other exception ends the wait.
+                // Any other exception, also a missing title field or title, ends the wait.
                 this._retString = "";
             }
 
