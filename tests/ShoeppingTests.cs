@@ -72,6 +72,7 @@ namespace Backend.Tests
             ws.LogResponse = true;
             ws.SetEntryValue("Sku", "ART-100", 1);
             ws.SetEntryValue("Quantity", 2.0, 1);
+            ws.SetEntryValue("Name", "Schuh & Socke <rot>", 1);
             ws.SetEntryValue("Sku", "ART-200", 2);
             ws.SetEntryValue("Quantity", 1.0, 2);
             var pdf = Path.Combine(standIn.Data, "invoice.pdf");
@@ -80,6 +81,7 @@ namespace Backend.Tests
             var sent = service.Posted["SH-1001"].Last();
             Assert.Equal(new[] { "ART-100", "ART-200" }, sent.Descendants().Where(e => e.Name.LocalName == "sku").Select(e => e.Value));
             Assert.Equal("2", sent.Descendants().First(e => e.Name.LocalName == "quantity").Value);
+            Assert.Equal("Schuh & Socke <rot>", sent.Descendants().First(e => e.Name.LocalName == "name").Value);
             Assert.Equal("TRK-1", sent.Elements().First(e => e.Name.LocalName == "trackingNumber").Value);
             Assert.Equal(File.ReadAllBytes(pdf), Convert.FromBase64String(sent.Elements().First(e => e.Name.LocalName == "invoiceFile").Value));
             Assert.Equal("invoice.pdf", sent.Elements().First(e => e.Name.LocalName == "invoiceFilename").Value);

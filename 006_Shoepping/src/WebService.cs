@@ -69,30 +69,30 @@ namespace Shoepping
             var client = new RestClient(ServerUrl + "/orders");
             var request = new RestRequest(Method.POST);
             var body = "";
-            // The body is assembled by plain concatenation with no escaping, so values containing
-            // '<' or '&' end up in the XML unchanged.
+            // The body is assembled by plain concatenation; text values are escaped, so values
+            // containing '<' or '&' stay text.
             body = body + "<order xmlns=\"https://portal.shoepping.at/marketplaceportal/resources/merchant/orderStatusInterface.xsd\">";
             body = body + "<orderShipped>";
-            body = body + "<orderNumber>" + orderid + "</orderNumber>";
+            body = body + "<orderNumber>" + System.Security.SecurityElement.Escape(orderid) + "</orderNumber>";
             body = body + "<entries>";
             // entryList is never cleared here, so entries set for one shipment are also sent with
             // the next unless the list is reset by the caller.
             foreach (var v in entryList)
             {
                 body = body + "<entry>";
-                body = body + "<sku>" + v.Sku + "</sku>";
+                body = body + "<sku>" + System.Security.SecurityElement.Escape(v.Sku) + "</sku>";
                 body = body + "<quantity>" + v.Quantity + "</quantity>";
-                body = body + "<name>" + v.Name + "</name>";
-                body = body + "<taxClass>" + v.TaxClass + "</taxClass>";
-                body = body + "<warehouse>" + v.Warehouse + "</warehouse>";
+                body = body + "<name>" + System.Security.SecurityElement.Escape(v.Name) + "</name>";
+                body = body + "<taxClass>" + System.Security.SecurityElement.Escape(v.TaxClass) + "</taxClass>";
+                body = body + "<warehouse>" + System.Security.SecurityElement.Escape(v.Warehouse) + "</warehouse>";
                 body = body + "</entry>";
             }
             body = body + "</entries>";
-            body = body + "<trackingNumber>" + trackingnr + "</trackingNumber>";
+            body = body + "<trackingNumber>" + System.Security.SecurityElement.Escape(trackingnr) + "</trackingNumber>";
             if (pdffile!= "")
             {
                 body = body + "<invoiceFile>" + l_file + "</invoiceFile>";
-                body = body + "<invoiceFilename>" + l_filetype + "</invoiceFilename>";
+                body = body + "<invoiceFilename>" + System.Security.SecurityElement.Escape(l_filetype) + "</invoiceFilename>";
             }
             body = body + "</orderShipped>";
             body = body + "</order>";
@@ -111,9 +111,9 @@ namespace Shoepping
                 // The file name is built from the short date and time, so calls within the same
                 // minute overwrite the same log file.
                 var filename = "Shoepping_UpdateOrders_" + DateTime.Now.ToShortDateString() + "_" + DateTime.Now.ToShortTimeString();
-                // Dots, colons and the like from culture-specific date formats are replaced so the
+                // Dots, colons and slashes from culture-specific date formats are replaced so the
                 // name is valid on Windows, e.g. "01.02.2024_13:45" becomes "01_02_2024_13_45".
-                filename = filename.Replace('.', '_').Replace(':', '_') + ".xml";
+                filename = filename.Replace('.', '_').Replace(':', '_').Replace('/', '_') + ".xml";
                 File.WriteAllText(path + filename, response.Content);
             }
             // The raw server reply is returned unparsed; the caller has to inspect it for errors.
@@ -130,7 +130,7 @@ namespace Shoepping
             var body = "";
             body = body + "<order xmlns=\"https://portal.shoepping.at/marketplaceportal/resources/merchant/orderStatusInterface.xsd\">";
             body = body + "<orderConfirmed>";
-            body = body + "<orderNumber>" + orderid + "</orderNumber>";
+            body = body + "<orderNumber>" + System.Security.SecurityElement.Escape(orderid) + "</orderNumber>";
             body = body + "</orderConfirmed>";
             body = body + "</order>";
             request.AddHeader("authorization", "Basic " + ShoeppingToken);
@@ -142,7 +142,7 @@ namespace Shoepping
             if (LogResponse)
             {
                 var filename = "Shoepping_ConfirmOrders_" + DateTime.Now.ToShortDateString() + "_" + DateTime.Now.ToShortTimeString();
-                filename = filename.Replace('.', '_').Replace(':', '_') + ".xml";
+                filename = filename.Replace('.', '_').Replace(':', '_').Replace('/', '_') + ".xml";
                 File.WriteAllText(path + filename, response.Content);
             }
             return response.Content;
@@ -159,7 +159,7 @@ namespace Shoepping
             var body = "";
             body = body + "<order xmlns=\"https://portal.shoepping.at/marketplaceportal/resources/merchant/orderStatusInterface.xsd\">";
             body = body + "<orderCommissioningStarted>";
-            body = body + "<orderNumber>" + orderid + "</orderNumber>";
+            body = body + "<orderNumber>" + System.Security.SecurityElement.Escape(orderid) + "</orderNumber>";
             body = body + "</orderCommissioningStarted>";
             body = body + "</order>";
             request.AddHeader("authorization", "Basic " + ShoeppingToken);
@@ -171,7 +171,7 @@ namespace Shoepping
             if (LogResponse)
             {
                 var filename = "Shoepping_CommisionigStarted_" + DateTime.Now.ToShortDateString() + "_" + DateTime.Now.ToShortTimeString();
-                filename = filename.Replace('.', '_').Replace(':', '_') + ".xml";
+                filename = filename.Replace('.', '_').Replace(':', '_').Replace('/', '_') + ".xml";
                 File.WriteAllText(path + filename, response.Content);
             }
             return response.Content;
@@ -195,14 +195,14 @@ namespace Shoepping
             var request = new RestRequest(Method.GET);
             request.AddHeader("authorization", "Basic " + ShoeppingToken);
             request.AddHeader("content-type", "application/json");
-            request.AddParameter("application/json", ParameterType.RequestBody);
+            request.AddParameter("application/json", "", ParameterType.RequestBody);
             IRestResponse response = client.Execute(request);
 
             var path = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\" + "Dalnetia II" + @"\";
             if (LogResponse)
             {
                 var filename = "Shoepping_GetOrders_" + DateTime.Now.ToShortDateString() + "_" + DateTime.Now.ToShortTimeString();
-                filename = filename.Replace('.', '_').Replace(':', '_') + ".xml";
+                filename = filename.Replace('.', '_').Replace(':', '_').Replace('/', '_') + ".xml";
                 File.WriteAllText(path + filename, response.Content);
             }
 
@@ -451,13 +451,12 @@ namespace Shoepping
         }
 
         /// <summary>
-        /// Both recno and recpos are 1-based. Unlike OrderValue, a null value is not replaced with
-        /// "", so unset string fields throw on val.GetType().
+        /// Both recno and recpos are 1-based. As in OrderValue, a null value is returned as "".
         /// </summary>
         public string OrderPosValue(string field, int recno, int recpos = 1)
         {
             OrderPos s = ordList[recno - 1].ArtikelList[recpos - 1];
-            var val = s.GetType().GetProperty(field).GetValue(s);
+            var val = s.GetType().GetProperty(field).GetValue(s) ?? "";
             if (val.GetType().FullName == "System.Decimal")
             {
                 return val.ToString().Replace(",", ".");
