@@ -154,6 +154,20 @@ namespace Backend.Tests
             return db;
         }
 
+        [System.Runtime.InteropServices.DllImport("libc")]
+        private static extern int readlink(string path, byte[] target, int size);
+
+        /// <summary>How many files this process holds open on the local tables' SQLite file.</summary>
+        private int OpenTables()
+        {
+            var target = new byte[4096];
+            return Directory.GetFiles("/proc/self/fd").Count(fd =>
+            {
+                var n = readlink(fd, target, target.Length);
+                return n > 0 && System.Text.Encoding.UTF8.GetString(target, 0, n) == Path.Combine(standIn.Data, "dbase", "jet.sqlite");
+            });
+        }
+
         private static void Execute(OdbcConnection db, string sql)
         {
             using (var cmd = new OdbcCommand(sql, db)) cmd.ExecuteNonQuery();
@@ -172,7 +186,9 @@ namespace Backend.Tests
             var ws = Create("products");
             ws.Database = Path.Combine(standIn.Data, "dbase");
             ws.ShopId = "1";
+            var open = OpenTables();
             Assert.Equal("OK", ws.UpdateQuantity());
+            Assert.Equal(open, OpenTables());
             Assert.Equal(17, (int)shop.Find("products", "12")["quantity"]);
             Assert.Equal(40, (int)shop.Find("products", "13")["quantity"]);
         }
@@ -187,7 +203,9 @@ namespace Backend.Tests
             }
             var ws = Create("tax_classes");
             ws.Database = Path.Combine(standIn.Data, "dbase");
+            var open = OpenTables();
             ws.UpdateTaxes();
+            Assert.Equal(open, OpenTables());
             using (var db = LocalTables())
             using (var cmd = new OdbcCommand("SELECT GAMBIOID, TAXRATE, TITLE FROM GAMBIOTAX ORDER BY GAMBIOID", db))
             using (var r = cmd.ExecuteReader())

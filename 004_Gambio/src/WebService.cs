@@ -74,11 +74,11 @@ namespace Gambio
 			var logpath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\Dalnetia II\\";
 			if (LogResponse)
 			{
-				// The file name carries the current date and time to the minute; dots and colons
+				// The file name carries the current date and time to the minute; dots, colons and slashes
 				// are replaced so the name is valid, and a second call within the same minute
 				// overwrites the file.
 				var fname = "Gambio_CreateProduct_" + DateTime.Now.ToShortDateString() + "_" + DateTime.Now.ToShortTimeString();
-				fname = fname.Replace('.', '_').Replace(':', '_') + ".json";
+				fname = fname.Replace('.', '_').Replace(':', '_').Replace('/', '_') + ".json";
 				System.IO.File.WriteAllText(logpath + fname, resp.Content);
 			}
 
@@ -121,13 +121,13 @@ namespace Gambio
 			var request = new RestRequest(Method.GET);
 			request.AddHeader("authorization", $"Bearer {GambioToken}");
 			request.AddHeader("content-type", "application/json");
-			request.AddParameter("application/json", ParameterType.RequestBody);
+			request.AddParameter("application/json", "", ParameterType.RequestBody);
 			var resp = cl.Execute(request);
 			var logpath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\Dalnetia II\\";
 			if (LogResponse)
 			{
 				var fname = "Gambio_Categories_" + DateTime.Now.ToShortDateString() + "_" + DateTime.Now.ToShortTimeString();
-				fname = fname.Replace('.', '_').Replace(':', '_') + ".json";
+				fname = fname.Replace('.', '_').Replace(':', '_').Replace('/', '_') + ".json";
 				System.IO.File.WriteAllText(logpath + fname, resp.Content);
 			}
 
@@ -139,14 +139,14 @@ namespace Gambio
 			var request = new RestRequest(Method.GET);
 			request.AddHeader("authorization", $"Bearer {GambioToken}");
 			request.AddHeader("content-type", "application/json");
-			request.AddParameter("application/json", ParameterType.RequestBody);
+			request.AddParameter("application/json", "", ParameterType.RequestBody);
 			var cl = new RestClient($"{ServerUrl}/{Command}/{cat}/children");
 			var resp = cl.Execute(request);
 			var logpath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\Dalnetia II\\";
 			if (LogResponse)
 			{
 				var fname = "Gambio_CategoryChildren_" + DateTime.Now.ToShortDateString() + "_" + DateTime.Now.ToShortTimeString();
-				fname = fname.Replace('.', '_').Replace(':', '_') + ".json";
+				fname = fname.Replace('.', '_').Replace(':', '_').Replace('/', '_') + ".json";
 				System.IO.File.WriteAllText(logpath + fname, resp.Content);
 			}
 
@@ -248,7 +248,7 @@ namespace Gambio
 			var request = new RestRequest(Method.GET);
 			request.AddHeader("authorization", $"Bearer {GambioToken}");
 			request.AddHeader("content-type", "application/json");
-			request.AddParameter("application/json", ParameterType.RequestBody);
+			request.AddParameter("application/json", "", ParameterType.RequestBody);
 			var cl = new RestClient($"{ServerUrl}/{Command}");
 			var resp = cl.Execute(request);
 			// The response is a bare JSON array, so it is wrapped in an object under the key
@@ -341,6 +341,7 @@ namespace Gambio
 			do
 			{
 			} while (dr.Read());
+			conn.Close();
 
 			return "";
 		}
@@ -424,6 +425,7 @@ namespace Gambio
 					js = js + string.Format("{{\"id\":\"{0}\",\"quantity\":\"{1}\"}},", pid, qth);
 				}
 			}
+			connec.Close();
 			// The trailing comma is trimmed before closing the array, so no rows give "[]" and two
 			// rows give "[{...},{...}]".
 			js = js.TrimEnd(',') + "]";
@@ -457,7 +459,7 @@ namespace Gambio
 			var request2 = new RestRequest(Method.GET);
 			request2.AddHeader("authorization", $"Bearer {GambioToken}");
 			request2.AddHeader("content-type", "application/json");
-			request2.AddParameter("application/json", ParameterType.RequestBody);
+			request2.AddParameter("application/json", "", ParameterType.RequestBody);
 			// The GET runs before the POST request built above is executed, so the duplicate check
 			// sees the shop's state before this call adds anything.
 			var response = cl2.Execute(request2);
@@ -498,7 +500,7 @@ namespace Gambio
 			var request = new RestRequest(Method.GET);
 			request.AddHeader("authorization", $"Bearer {GambioToken}");
 			request.AddHeader("content-type", "application/json");
-			request.AddParameter("application/json", ParameterType.RequestBody);
+			request.AddParameter("application/json", "", ParameterType.RequestBody);
 			var resp = cl.Execute(request);
 			order = JsonConvert.DeserializeObject<Order>(resp.Content);
 
@@ -508,7 +510,7 @@ namespace Gambio
 			var req = new RestRequest(Method.GET);
 			req.AddHeader("authorization", $"Bearer {GambioToken}");
 			req.AddHeader("content-type", "application/json");
-			req.AddParameter("application/json", ParameterType.RequestBody);
+			req.AddParameter("application/json", "", ParameterType.RequestBody);
 			var res = client.Execute(req);
 			payment = JsonConvert.DeserializeObject<Payment>(res.Content);
 			// The hubdetails property is read by reflection and checked for null, and only when it
@@ -524,7 +526,7 @@ namespace Gambio
 			if (LogResponse)
 			{
 				var fname = "Gambio_OrderDetails_" + DateTime.Now.ToShortDateString() + "_" + DateTime.Now.ToShortTimeString();
-				fname = fname.Replace('.', '_').Replace(':', '_') + ".json";
+				fname = fname.Replace('.', '_').Replace(':', '_').Replace('/', '_') + ".json";
 				// Order responses are appended, so several orders fetched within the same minute
 				// end up in one log file.
 				System.IO.File.AppendAllText(logpath + fname, resp.Content);
@@ -539,13 +541,13 @@ namespace Gambio
 			var request = new RestRequest(Method.GET);
 			request.AddHeader("authorization", $"Bearer {GambioToken}");
 			request.AddHeader("content-type", "application/json");
-			request.AddParameter("application/json", ParameterType.RequestBody);
+			request.AddParameter("application/json", "", ParameterType.RequestBody);
 			var resp = cl.Execute(request);
 			var logpath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\Dalnetia II\\";
 			if (LogResponse)
 			{
 				var fname = "Gambio_OrderList_" + DateTime.Now.ToShortDateString() + "_" + DateTime.Now.ToShortTimeString();
-				fname = fname.Replace('.', '_').Replace(':', '_') + ".json";
+				fname = fname.Replace('.', '_').Replace(':', '_').Replace('/', '_') + ".json";
 				System.IO.File.AppendAllText(logpath + fname, resp.Content);
 			}
 
@@ -558,7 +560,7 @@ namespace Gambio
 			var request = new RestRequest(Method.GET);
 			request.AddHeader("authorization", $"Bearer {GambioToken}");
 			request.AddHeader("content-type", "application/json");
-			request.AddParameter("application/json", ParameterType.RequestBody);
+			request.AddParameter("application/json", "", ParameterType.RequestBody);
 			var resp = cl.Execute(request);
 			return resp.Content;
 		}
@@ -767,13 +769,13 @@ namespace Gambio
 			var request = new RestRequest(Method.DELETE);
 			request.AddHeader("authorization", $"Bearer {GambioToken}");
 			request.AddHeader("content-type", "application/json");
-			request.AddParameter("application/json", ParameterType.RequestBody);
+			request.AddParameter("application/json", "", ParameterType.RequestBody);
 			var resp = cl.Execute(request);
 			var logpath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\Dalnetia II\\";
 			if (LogResponse)
 			{
 				var fname = "Gambio_DeleteProduct_" + DateTime.Now.ToShortDateString() + "_" + DateTime.Now.ToShortTimeString();
-				fname = fname.Replace('.', '_').Replace(':', '_') + ".json";
+				fname = fname.Replace('.', '_').Replace(':', '_').Replace('/', '_') + ".json";
 				System.IO.File.WriteAllText(logpath + fname, resp.Content);
 			}
 
@@ -815,7 +817,7 @@ namespace Gambio
 			if (LogResponse)
 			{
 				var fname = "Gambio_ProductDetails_" + DateTime.Now.ToShortDateString() + "_" + DateTime.Now.ToShortTimeString();
-				fname = fname.Replace('.', '_').Replace(':', '_') + ".json";
+				fname = fname.Replace('.', '_').Replace(':', '_').Replace('/', '_') + ".json";
 				System.IO.File.WriteAllText(logpath + fname, resp.Content, Encoding.ASCII);
 			}
 
@@ -829,13 +831,13 @@ namespace Gambio
 			var request = new RestRequest(Method.GET);
 			request.AddHeader("authorization", $"Bearer {GambioToken}");
 			request.AddHeader("content-type", "application/json");
-			request.AddParameter("application/json", ParameterType.RequestBody);
+			request.AddParameter("application/json", "", ParameterType.RequestBody);
 			var resp = cl.Execute(request);
 			var logpath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\Dalnetia II\\";
 			if (LogResponse)
 			{
 				var fname = "Gambio_ProductLink_" + DateTime.Now.ToShortDateString() + "_" + DateTime.Now.ToShortTimeString();
-				fname = fname.Replace('.', '_').Replace(':', '_') + ".json";
+				fname = fname.Replace('.', '_').Replace(':', '_').Replace('/', '_') + ".json";
 				System.IO.File.WriteAllText(logpath + fname, resp.Content);
 			}
 
@@ -848,13 +850,13 @@ namespace Gambio
 			var request = new RestRequest(Method.GET);
 			request.AddHeader("authorization", $"Bearer {GambioToken}");
 			request.AddHeader("content-type", "application/json");
-			request.AddParameter("application/json", ParameterType.RequestBody);
+			request.AddParameter("application/json", "", ParameterType.RequestBody);
 			var resp = cl.Execute(request);
 			var logpath = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\Dalnetia II\\";
 			if (LogResponse)
 			{
 				var fname = "Gambio_ProductList_" + DateTime.Now.ToShortDateString() + "_" + DateTime.Now.ToShortTimeString();
-				fname = fname.Replace('.', '_').Replace(':', '_') + ".json";
+				fname = fname.Replace('.', '_').Replace(':', '_').Replace('/', '_') + ".json";
 				System.IO.File.WriteAllText(logpath + fname, resp.Content);
 			}
 
@@ -930,7 +932,7 @@ namespace Gambio
 			if (LogResponse)
 			{
 				var fname = "Gambio_UpdateProduct_" + DateTime.Now.ToShortDateString() + "_" + DateTime.Now.ToShortTimeString();
-				fname = fname.Replace('.', '_').Replace(':', '_') + ".json";
+				fname = fname.Replace('.', '_').Replace(':', '_').Replace('/', '_') + ".json";
 				System.IO.File.WriteAllText(logpath + fname, resp.Content);
 			}
 
@@ -971,6 +973,7 @@ namespace Gambio
 					cmdi.Parameters.AddWithValue("@title", t.title ?? string.Empty);
 					cmdi.Parameters.AddWithValue("@id", dr["GAMBIOID"]);
 					cmdi.ExecuteNonQuery();
+					connei.Close();
 				}
 				else
 				{
@@ -984,7 +987,9 @@ namespace Gambio
 					cmdi.Parameters.AddWithValue("@taxrate", t.taxRates[0].taxRate);
 					cmdi.Parameters.AddWithValue("@title", t.title ?? string.Empty);
 					cmdi.ExecuteNonQuery();
+					connei.Close();
 				}
+				conne.Close();
 			}
 
 			return;
