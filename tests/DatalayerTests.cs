@@ -103,11 +103,16 @@ namespace Backend.Tests
             ins.AddField("C", 42);
             ins.AddField("D", true);
             ins.AddField("E", date);
-            Assert.Equal("INSERT INTO ART (A,B,C,D,E) VALUES ('it''s',1234.5000,42,True,'" + date + "')", ins.ToString());
+            ins.AddField("F", 9.95m);
+            ins.AddField("G", null);
+            Assert.Equal("INSERT INTO ART (A,B,C,D,E,F,G) VALUES ('it''s',1234.5000,42,True,'2026-12-01 08:30:00',9.9500,NULL)", ins.ToString());
             var upd = new SQLUpdate { Table = "ART", Where = "C = 42" };
             upd.AddField("A", "x");
             upd.AddField("B", 0.12345);
-            Assert.Equal("UPDATE ART SET A='x',B=0.1235 WHERE C = 42", upd.ToString());
+            upd.AddField("E", date);
+            upd.AddField("F", 9.95m);
+            upd.AddField("G", null);
+            Assert.Equal("UPDATE ART SET A='x',B=0.1235,E='2026-12-01 08:30:00',F=9.9500,G=NULL WHERE C = 42", upd.ToString());
             var sel = new SQLSelect { Table = "ART", Where = "C = 1", OrderBy = "B DESC" };
             sel.AddField("A", null);
             sel.AddField("B", null);

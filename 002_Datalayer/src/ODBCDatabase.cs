@@ -29,7 +29,7 @@ namespace Datalayer
             }
             catch (OdbcException ex)
             {
-                Console.WriteLine("DalnetiaDatabase: " + ex.Message, "Datenbankfehler");
+                Console.WriteLine("DalnetiaDatabase: {0}", ex.Message, "Datenbankfehler");
                 // Unlike the dBase helper, the message is kept without the "DalnetiaDatabase: "
                 // prefix.
                 LastError = ex.Message;
@@ -48,9 +48,9 @@ namespace Datalayer
                 SQLCommand.ExecuteNonQuery();
                 return true;
             }
-            catch (OdbcException ex)
+            catch (Exception ex)
             {
-                Console.WriteLine("DalnetiaDatabase: " + ex.Message, "Datenbankfehler");
+                Console.WriteLine("DalnetiaDatabase: {0}", ex.Message, "Datenbankfehler");
                 LastError = ex.Message;
                 return false;
             }

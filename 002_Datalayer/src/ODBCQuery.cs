@@ -45,7 +45,7 @@ namespace Datalayer
             }
             catch (Exception e)
             {
-                Console.WriteLine("DalnetiaQuery: " + e.Message, "Query-Fehler");
+                Console.WriteLine("DalnetiaQuery: {0}", e.Message, "Query-Fehler");
                 LastError = e.Message;
                 return false;
             }

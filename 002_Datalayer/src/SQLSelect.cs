@@ -48,9 +48,9 @@ namespace Datalayer
                     Set = Set + "'" + Values[i].ToString().Replace("'", "''") + "'" + (i + 1 < Values.Count() ? "," : "");
                 else
                     if (Values[i] is DateTime)
-                        Set = Set + "'" + Values[i].ToString() + "'" + (i + 1 < Values.Count() ? "," : "");
+                        Set = Set + "'" + ((DateTime)Values[i]).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'" + (i + 1 < Values.Count() ? "," : "");
                     else
-                        if (Values[i] is double)
+                        if (Values[i] is double || Values[i] is decimal)
                             Set = Set + Convert.ToDouble(Values[i]).ToString("0.0000", CultureInfo.InvariantCulture) + (i + 1 < Values.Count() ? "," : "");
                         else
                             if (Values[i] is int)
@@ -58,6 +58,9 @@ namespace Datalayer
                             else
                                 if (Values[i] is bool)
                                     Set = Set + Values[i].ToString() + (i + 1 < Values.Count() ? "," : "");
+                                else
+                                    if (Values[i] == null)
+                                        Set = Set + "NULL" + (i + 1 < Values.Count() ? "," : "");
             }
             return "UPDATE " + Table + " SET " + Set + " WHERE " + Where;
         }
@@ -80,9 +83,9 @@ namespace Datalayer
                     SqlValues = SqlValues + "'" + Values[i].ToString().Replace("'", "''") + "'" + (i + 1 < Values.Count() ? "," : "");
                 else
                     if (Values[i] is DateTime)
-                        SqlValues = SqlValues + "'" + Values[i].ToString() + "'" + (i + 1 < Values.Count() ? "," : "");
+                        SqlValues = SqlValues + "'" + ((DateTime)Values[i]).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) + "'" + (i + 1 < Values.Count() ? "," : "");
                     else
-                        if (Values[i] is double)
+                        if (Values[i] is double || Values[i] is decimal)
                             SqlValues = SqlValues + Convert.ToDouble(Values[i]).ToString("0.0000", CultureInfo.InvariantCulture) + (i + 1 < Values.Count() ? "," : "");
                         else
                             if (Values[i] is int)
@@ -90,6 +93,9 @@ namespace Datalayer
                             else
                                 if (Values[i] is bool)
                                     SqlValues = SqlValues + Values[i].ToString() + (i + 1 < Values.Count() ? "," : "");
+                                else
+                                    if (Values[i] == null)
+                                        SqlValues = SqlValues + "NULL" + (i + 1 < Values.Count() ? "," : "");
             }
             return "INSERT INTO " + Table + " (" + SqlFields + ") VALUES (" + SqlValues + ")";
         }

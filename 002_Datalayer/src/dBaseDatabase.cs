@@ -27,15 +27,15 @@ namespace Datalayer
                         + @"; Extended Properties = dBase 5.0; User ID=; Password=";
                 Database = new OleDbConnection();
                 Database.ConnectionString = ConnectionString;
-                // Only OleDbException is caught, so a failed open still yields an object; check
-                // LastError before calling ExecuteSQL.
+                // Only OleDbException is caught, so a failed open still yields an object; LastError
+                // tells, and ExecuteSQL then returns false.
                 Database.Open();
 
 
             }
             catch (OleDbException ex)
             {
-                Console.WriteLine("DalnetiaDatabase: " + ex.Message, "Datenbankfehler");
+                Console.WriteLine("DalnetiaDatabase: {0}", ex.Message, "Datenbankfehler");
                 LastError = "DalnetiaDatabase: " + ex.Message;
 
             }
@@ -52,9 +52,9 @@ namespace Datalayer
                 SQLCommand.ExecuteNonQuery();
                 return true;
             }
-            catch (OleDbException ex)
+            catch (Exception ex)
             {
-                Console.WriteLine("DalnetiaDatabase: " + ex.Message, "Datenbankfehler");
+                Console.WriteLine("DalnetiaDatabase: {0}", ex.Message, "Datenbankfehler");
                 LastError = "DalnetiaDatabase: " + ex.Message;
                 return false;
             }

@@ -40,7 +40,7 @@ namespace Datalayer
             }
             catch (Exception e)
             {
-                Console.WriteLine("DalnetiaQuery: " + e.Message, "Query-Fehler");
+                Console.WriteLine("DalnetiaQuery: {0}", e.Message, "Query-Fehler");
                 LastError = e.Message;
                 return false;
             }
@@ -54,7 +54,7 @@ namespace Datalayer
             }
             catch (Exception e)
             {
-                Console.WriteLine("DalnetiaQuery: " + e.Message, "Query-Fehler");
+                Console.WriteLine("DalnetiaQuery: {0}", e.Message, "Query-Fehler");
                 return false;
             }
         }
@@ -67,7 +67,7 @@ namespace Datalayer
             }
             catch (Exception e)
             {
-                Console.WriteLine("DalnetiaQuery: " + e.Message, "Query-Fehler");
+                Console.WriteLine("DalnetiaQuery: {0}", e.Message, "Query-Fehler");
                 return false;
             }
         }
