@@ -27,7 +27,7 @@ namespace Backend.Tests
             Assert.Equal("tR3+Ty81lMeYAr/Fid0kMTYa/WM=", oa.OAuthSignature(url, "dpf43f3p2l4k3l03", "kd94hf93k423kf44", "nnch734d00sl2jdk", "pfkkdhi9sl3r4s00", "GET", "1191242096", "kllo9940pd9333jh", false));
             Assert.Equal("tR3%2BTy81lMeYAr%2FFid0kMTYa%2FWM%3D", oa.OAuthSignature(url, "dpf43f3p2l4k3l03", "kd94hf93k423kf44", "nnch734d00sl2jdk", "pfkkdhi9sl3r4s00", "GET", "1191242096", "kllo9940pd9333jh", true));
             Assert.Equal("http://photos.example.net/photos", oa.normalizedURL);
-            Assert.Equal("http://photos.example.net/photos?file=vacation.jpg&oauth_consumer_key=dpf43f3p2l4k3l03&oauth_nonce=kllo9940pd9333jh&oauth_signature_method=HMAC-SHA1&oauth_timestamp=1191242096&oauth_token=nnch734d00sl2jdk&oauth_version=1.0&size=original&oauth_signature=tR3+Ty81lMeYAr/Fid0kMTYa/WM=",
+            Assert.Equal("http://photos.example.net/photos?file=vacation.jpg&oauth_consumer_key=dpf43f3p2l4k3l03&oauth_nonce=kllo9940pd9333jh&oauth_signature_method=HMAC-SHA1&oauth_timestamp=1191242096&oauth_token=nnch734d00sl2jdk&oauth_version=1.0&size=original&oauth_signature=tR3%2BTy81lMeYAr%2FFid0kMTYa%2FWM%3D",
                 oa.OAuthRequestURI(url, "dpf43f3p2l4k3l03", "kd94hf93k423kf44", "nnch734d00sl2jdk", "pfkkdhi9sl3r4s00", "GET", "1191242096", "kllo9940pd9333jh"));
             Assert.Equal("OAuth oauth_consumer_key=\"dpf43f3p2l4k3l03\",oauth_token=\"nnch734d00sl2jdk\",oauth_signature_method=\"HMAC-SHA1\",oauth_timestamp=\"1191242096\",oauth_nonce=\"kllo9940pd9333jh\",oauth_version=\"1.0\",oauth_signature=\"tR3%2BTy81lMeYAr%2FFid0kMTYa%2FWM%3D\"",
                 oa.OAuthRequestHeader(url, "dpf43f3p2l4k3l03", "kd94hf93k423kf44", "nnch734d00sl2jdk", "pfkkdhi9sl3r4s00", "GET", "1191242096", "kllo9940pd9333jh"));
@@ -53,6 +53,11 @@ namespace Backend.Tests
             Assert.Equal(200, oa.Status);
             var parameters = XElement.Parse(oa.Response).Elements("parameter").Select(p => (string)p.Attribute("name") + "=" + p.Value);
             Assert.Equal(new[] { "limit=10", "sku=A 100" }, parameters);
+            Assert.True(oa.Send());
+            Assert.Equal(parameters, XElement.Parse(oa.Response).Elements("parameter").Select(p => (string)p.Attribute("name") + "=" + p.Value));
+            // The signed address that OAuthRequestURI gives is accepted as it is.
+            var uri = oa.OAuthRequestURI(standIn.Url("oauth/api/products") + "?sku=A%2B1%20%2610", "shop-consumer", "c0nsumer-s3cret", "shop-token", "t0ken-s3cret", "GET", "1191242096", "kllo9940pd9333jh");
+            Assert.Contains("<parameter name=\"sku\">A+1 &amp;10</parameter>", new System.Net.WebClient().DownloadString(uri));
 
             var bad = Client("falsch");
             Assert.False(bad.Send());
@@ -91,6 +96,7 @@ namespace Backend.Tests
             Assert.Contains("X-RcptTo: kunde@example.at, cc@example.de, bcc@example.de", sent);
             Assert.Contains(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("Rechnung 1")), sent);
             Assert.True(File.Exists(first));
+            using (File.Open(first, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
 
             ISMTPMail later = Mail("Lieferschein", true);
             later.addTo("kunde@example.at");
@@ -126,11 +132,17 @@ namespace Backend.Tests
                 Assert.True(sn.Visible);
                 var expected = anchor == "TopLeft" ? new System.Drawing.Point(screen.Left + 10, screen.Top + 10)
                     : anchor == "BottomRight" ? new System.Drawing.Point(screen.Right - sn.Width - 10, screen.Bottom - sn.Height - 10)
-                    : new System.Drawing.Point((int)(screen.Right * 0.5 - sn.Width * 0.5), (int)(screen.Bottom * 0.5 - sn.Height * 0.5));
+                    : new System.Drawing.Point((int)(screen.Left + screen.Width * 0.5 - sn.Width * 0.5), (int)(screen.Top + screen.Height * 0.5 - sn.Height * 0.5));
                 Assert.Equal(expected, sn.Location);
                 Assert.Equal(System.Drawing.Color.LightYellow.ToArgb(), sn.BackColor.ToArgb());
                 Assert.True(Gui.PumpUntil(() => sn.IsDisposed, 10));
             }
+            // Closed by a click while it still fades in, the notice stops fading.
+            var clicked = new SoftNotification { Heading = "Hinweis", Message = "Bestand niedrig", FadeSpeed = 200 };
+            ((ISoftNotification)clicked).Show();
+            clicked.Close();
+            var fade = (System.Timers.Timer)typeof(SoftNotification).GetField("FadeTimer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(clicked);
+            Assert.True(Gui.PumpUntil(() => !fade.Enabled, 2));
         }
 
         [Fact]

@@ -78,6 +78,13 @@ namespace Backend.Tests
             Assert.Equal(("10", true, "Browse"), (again.FntSize, again.Indicator, again.GridType));
             again.GetColumns(file, "Kunden");
             Assert.Equal(("KUNDENNR", 0, ""), (again[0].Fieldname, again[0].Editortype, again[0].Highlight));
+            // A grid not yet in the file is added; a grid saved without columns keeps its name.
+            cols.SaveColumns(file, "Lieferanten", "9", false, "Edit");
+            new ColumnCollection().SaveColumns(file, "Kunden", "8", false, "Edit");
+            again.GetColumns(file, "Lieferanten");
+            Assert.Equal(before, again.Select(Describe).ToList());
+            again.GetColumns(file, "Kunden");
+            Assert.Equal((0, "Edit"), (again.Count, again.GridType));
         }
 
         private static string Describe(Column c)
@@ -109,6 +116,7 @@ namespace Backend.Tests
             Assert.Null(lines[1].Element(Cac + "AllowanceCharge"));
             Assert.Equal("10", (string)lines[1].Element(Cbc + "InvoicedQuantity"));
             Assert.Equal("A-200", (string)lines[1].Element(Cac + "Item").Element(Cac + "SellersItemIdentification").Element(Cbc + "ID"));
+            Assert.Equal("1", (string)lines[1].Element(Cac + "Price").Element(Cbc + "BaseQuantity"));
 
             Assert.True(export.Export(json.Replace("\"Musterstadt-Süd\"", "\"\""), path));
             Assert.Null(XDocument.Load(path).Root.Element(Cac + "Delivery"));
@@ -133,6 +141,18 @@ namespace Backend.Tests
             Assert.Equal(count, mws.Feeds.Count);
             using (var log = new StreamReader(new FileStream(Path.Combine("log", "AmazonConnector"), FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
                 Assert.Contains("Fehler:The request must contain the parameter Merchant.", log.ReadToEnd());
+            // A second connector cannot open the log that the first holds, and still reports the refusal.
+            Assert.False(new AmazonConnector().UpdateQuantity(json.Replace("A1MERCHANT", "")));
+        }
+
+        [Fact]
+        public void Logger_opens_a_log_file_named_without_a_folder()
+        {
+            var log = new Logger();
+            Assert.True(log.SetLogFile("Logger.txt", false));
+            log.Message("Hallo");
+            log.CloseFile();
+            Assert.Contains("(MESSAGE)   Hallo", File.ReadAllText("Logger.txt"));
         }
     }
 }

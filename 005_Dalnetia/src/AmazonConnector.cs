@@ -56,7 +56,6 @@ namespace Dalnetia
                 // A fresh GUID per call keeps concurrent or repeated updates from overwriting one
                 // another's feed file.
                 path = System.IO.Path.Combine(path, "QuantityUpdateAmazonItem_" + uuid.ToString() + ".txt");
-                StreamWriter sourceFile = File.CreateText(path);
                 var sbMessageFeed = new StringBuilder();
                 sbMessageFeed.Append(@"<?xml version=""1.0"" encoding=""UTF-8""?>	");
                 sbMessageFeed.AppendLine();
@@ -66,9 +65,9 @@ namespace Dalnetia
                 sbMessageFeed.AppendLine();
                 sbMessageFeed.Append(@"<DocumentVersion>1.01</DocumentVersion>	");                
                 sbMessageFeed.AppendLine();
-                // The header's merchant identifier is filled from MarketplaceID, while the
-                // request's Merchant field is set from SellerID further down.
-                sbMessageFeed.Append(@"<MerchantIdentifier>" + _marketplaceID + "</MerchantIdentifier>	");
+                // The header's merchant identifier is the SellerID, as is the request's Merchant
+                // field further down.
+                sbMessageFeed.Append(@"<MerchantIdentifier>" + _sellerID + "</MerchantIdentifier>	");
                 sbMessageFeed.AppendLine();
                 sbMessageFeed.Append(@"</Header>	");
                 sbMessageFeed.AppendLine();
@@ -88,11 +87,10 @@ namespace Dalnetia
                     sbMessageFeed.AppendLine();
                     sbMessageFeed.Append(@"<Inventory>	");
                     sbMessageFeed.AppendLine();
-                    // SKU and quantity are concatenated unescaped, so a value containing markup
-                    // characters ends up verbatim inside the feed.
-                    sbMessageFeed.Append(@"<SKU>" + item.Sku + @"</SKU>	");
+                    // SKU and quantity are escaped, so markup characters stay text inside the feed.
+                    sbMessageFeed.Append(@"<SKU>" + System.Security.SecurityElement.Escape((string)item.Sku) + @"</SKU>	");
                     sbMessageFeed.AppendLine();
-                    sbMessageFeed.Append(@"<Quantity>" + item.Quantity + @"</Quantity>	");
+                    sbMessageFeed.Append(@"<Quantity>" + System.Security.SecurityElement.Escape((string)item.Quantity) + @"</Quantity>	");
                     sbMessageFeed.AppendLine();
                     sbMessageFeed.Append(@"<SwitchFulfillmentTo>MFN</SwitchFulfillmentTo>	");
                     sbMessageFeed.AppendLine();
@@ -106,7 +104,9 @@ namespace Dalnetia
                 sbMessageFeed.Append(@"</AmazonEnvelope>	");
                 sbMessageFeed.AppendLine();
 
-
+                // The file is created once the feed is complete, so a failure while building it
+                // leaves no open file behind.
+                StreamWriter sourceFile = File.CreateText(path);
                 sourceFile.Write(sbMessageFeed.ToString());
                 // The writer must be closed before the submit step reopens the path for reading,
                 // since the file content is only complete once it has been flushed.
@@ -144,9 +144,16 @@ namespace Dalnetia
             request.FeedType = "_POST_INVENTORY_AVAILABILITY_DATA_";
             MarketplaceWebService.MarketplaceWebService service = new MarketplaceWebService.MarketplaceWebServiceClient(_accessKey, _secretKey, config);
             // Any service failure here propagates to the caller's catch, which logs it and returns
-            // false.
-            FeedSubmissionInfo response = service.SubmitFeed(request).SubmitFeedResult.FeedSubmissionInfo;
-            lw.Message("Update erfolgreich durchgeführt mit Id: " + response.FeedSubmissionId);
+            // false; the feed file is closed either way.
+            try
+            {
+                FeedSubmissionInfo response = service.SubmitFeed(request).SubmitFeedResult.FeedSubmissionInfo;
+                lw.Message("Update erfolgreich durchgeführt mit Id: " + response.FeedSubmissionId);
+            }
+            finally
+            {
+                request.FeedContent.Close();
+            }
 
             return true;
         }

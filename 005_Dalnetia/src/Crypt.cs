@@ -40,11 +40,12 @@ namespace Dalnetia
 
 		public string HTMLSpecialChars_Decode(string EncodedString)
 		{
-			return EncodedString.Replace("&amp;", "&")
-				.Replace("&deg;", "°")
+			// "&amp;" goes last, so that "&amp;quot;" becomes "&quot;".
+			return EncodedString.Replace("&deg;", "°")
 				.Replace("&quot;", "\"")
 				.Replace("&#220;", "Ü")
-				.Replace("&#196;", "Ä");
+				.Replace("&#196;", "Ä")
+				.Replace("&amp;", "&");
 		}
 
 		public string AESDecode(string encryptedString, string key)
@@ -62,7 +63,9 @@ namespace Dalnetia
 
 			CryptoStream encryptedStream = new CryptoStream(decryptedData, rijndaelCipher.CreateDecryptor(), CryptoStreamMode.Write);
 
-			encryptedStream.Write(System.Text.Encoding.Default.GetBytes(encryptedString), 0, System.Text.Encoding.Default.GetBytes(encryptedString).Length);
+			// The ciphertext comes as Windows-1252 text, the host's ANSI code page, whatever this
+			// machine's default code page is.
+			encryptedStream.Write(System.Text.Encoding.GetEncoding(1252).GetBytes(encryptedString), 0, System.Text.Encoding.GetEncoding(1252).GetBytes(encryptedString).Length);
 
 			encryptedStream.Close();
 
@@ -100,7 +103,8 @@ namespace Dalnetia
 
 			plainEncryptedData = encryptedData.ToArray();
 
-			return System.Text.Encoding.Default.GetString(plainEncryptedData);
+			// Each ciphertext byte becomes one Windows-1252 character, as AESDecode reads it back.
+			return System.Text.Encoding.GetEncoding(1252).GetString(plainEncryptedData);
 		}
 
 		public string EncodeBase64(string text)

@@ -20,7 +20,9 @@ namespace Dalnetia
         /// </summary>
         public bool ImportFromCsv(string sName, string trenn)
         {
-            IApplication application = new ExcelEngine().Excel;
+            // The engine is disposed when the import ends, which releases its workbook.
+            ExcelEngine excelEngine = new ExcelEngine();
+            IApplication application = excelEngine.Excel;
             application.DefaultVersion = ExcelVersion.Excel2013;
             IWorkbook workbook = application.Workbooks.Create(1);
             IWorksheet worksheet = workbook.Worksheets[0];
@@ -28,6 +30,7 @@ namespace Dalnetia
             if (!File.Exists(pfad))
             {
                 System.Windows.MessageBox.Show("Datei existiert nicht");
+                excelEngine.Dispose();
                 return false;
             }
             using (StreamReader reader = new StreamReader(pfad, System.Text.Encoding.Default))
@@ -40,20 +43,20 @@ namespace Dalnetia
                     // Each character of trenn acts as its own separator, so "; " splits on both
                     // semicolon and space.
                     var spalten = line.Split(trennX);
-                    // Column letters advance by char increment, so after 'Z' the next address is
-                    // not a valid Excel column.
-                    char spalte = 'A';
+                    // Columns are addressed by number, so a line may have more than 26 fields.
+                    int spalte = 1;
                     foreach (var item in spalten)
                     {                        
                         // Setting Text keeps each value as a string, so numbers and dates are not
                         // converted.
-                        worksheet.Range[spalte.ToString() + zeile.ToString()].Text = item;
+                        worksheet.Range[zeile, spalte].Text = item;
                         spalte++;
                     }
                     zeile++;
                 }
             }
             workbook.SaveAs(Path.ChangeExtension(pfad, "xlsx"));
+            excelEngine.Dispose();
             return true;
         }     
     }

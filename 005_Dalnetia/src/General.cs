@@ -28,12 +28,12 @@ namespace Dalnetia
 
     public class WebClientEx : WebClient
     {
-        public int Timeout { get; set; }
+        public int Timeout { get; set; } = 100000;
         protected override WebRequest GetWebRequest(Uri address)
         {
             WebRequest request = base.GetWebRequest(address);
-            // Timeout is in milliseconds and applies to every request this client creates,
-            // replacing the default.
+            // Timeout is in milliseconds (100 seconds unless set) and applies to every request
+            // this client creates.
             request.Timeout = this.Timeout;
             return request;
         }
@@ -59,7 +59,8 @@ namespace Dalnetia
         {
             try
             {
-                if (!Directory.Exists(Path.GetDirectoryName(FileName)))
+                // A file name without a folder is opened in the current folder.
+                if (!string.IsNullOrEmpty(Path.GetDirectoryName(FileName)) && !Directory.Exists(Path.GetDirectoryName(FileName)))
                 {
                     Directory.CreateDirectory(Path.GetDirectoryName(FileName));
                 }
@@ -73,7 +74,10 @@ namespace Dalnetia
 
             try
             {
-                // With Append false, an existing file is overwritten.
+                // A log file opened before is closed first. With Append false, an existing file is
+                // overwritten.
+                LogFile?.Close();
+                LogFile = null;
                 LogFile = new StreamWriter(FileName, Append);
                 LogFile.WriteLine("Created Logfile @" + DateTime.Now.ToString());
                 LogFile.Flush();
@@ -88,23 +92,23 @@ namespace Dalnetia
 
         public void CloseFile()
         {
-            LogFile.Flush();
-            LogFile.Close();
+            LogFile?.Flush();
+            LogFile?.Close();
         }
 
         public bool Message(string Message)
         {
-            // Mode is matched exactly against "Console" or "File"; any other value writes nothing,
-            // yet the method still returns true.
+            // Mode is matched exactly against "Console" or "File"; any other value, or File mode
+            // without an open log file, writes nothing, yet the method still returns true.
             if (this.Mode == "Console")
             {
                 Console.WriteLine("@" + DateTime.Now.ToString() + ": (MESSAGE)   " + Message);
             }
             else if (this.Mode == "File")
             {
-                LogFile.WriteLine("@" + DateTime.Now.ToString() + ": (MESSAGE)   " + Message);
+                LogFile?.WriteLine("@" + DateTime.Now.ToString() + ": (MESSAGE)   " + Message);
                 // Flushing after each line puts it on disk even if CloseFile is never called.
-                LogFile.Flush();
+                LogFile?.Flush();
             }
             return true;
         }
@@ -117,8 +121,8 @@ namespace Dalnetia
             }
             else if (this.Mode == "File")
             {
-                LogFile.WriteLine("@" + DateTime.Now.ToString() + ": (EXCEPTION) " + ex.Message + "(" + ex.Source + ") " + Message);
-                LogFile.Flush();
+                LogFile?.WriteLine("@" + DateTime.Now.ToString() + ": (EXCEPTION) " + ex.Message + "(" + ex.Source + ") " + Message);
+                LogFile?.Flush();
             }
             return true;
         }
@@ -134,8 +138,8 @@ namespace Dalnetia
             }
             else if (this.Mode == "File")
             {
-                LogFile.WriteLine("@" + DateTime.Now.ToString() + ": (EXCEPTION) " + ex.Message + "(" + ex.Source + ") (" + ex.TargetSite + ")");
-                LogFile.Flush();
+                LogFile?.WriteLine("@" + DateTime.Now.ToString() + ": (EXCEPTION) " + ex.Message + "(" + ex.Source + ") (" + ex.TargetSite + ")");
+                LogFile?.Flush();
             }
             return true;
         }

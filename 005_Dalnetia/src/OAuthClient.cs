@@ -45,6 +45,10 @@ namespace Dalnetia
         /// in that order.
         /// </summary>
         public List<Parameter> Params = new List<Parameter>();
+        /// <summary>
+        /// URL before and after the last Prepare, so that a second Prepare adds the parameters once.
+        /// </summary>
+        private string baseURL, preparedURL;
         
         /// <summary>
         /// Class constructor
@@ -63,6 +67,10 @@ namespace Dalnetia
         {
             try
             {
+                // A URL that the last Prepare made goes back to the URL its parameters were added to.
+                if (this.URL != null && this.URL == preparedURL)
+                    this.URL = baseURL;
+                baseURL = this.URL;
                 // With no parameters, URL is left unchanged.
                 if (Params.Count >= 1)
                 {
@@ -85,12 +93,13 @@ namespace Dalnetia
                     }
 
                 }
+                preparedURL = this.URL;
             }
             catch (Exception e)
             {
-                // Failures are only shown to the user. Prepare returns normally, so the caller
-                // gets no error from it.
+                // Failures are shown to the user and left in LastError; Prepare returns normally.
                 MessageBox.Show("Die Anfrage konnte nicht erstellt werden:" + Environment.NewLine + e.Message, "Anfrage-Fehler");
+                LastError = e.Message;
             }
         }
 
@@ -206,9 +215,9 @@ namespace Dalnetia
             this.normalizedParameters = normalizedRequestParameters;
             this.Signature = sig;
 
-            // The parameters are URL-decoded before joining, while the signature is appended as
-            // returned without escaping.
-            return normalizedUrl + "?" + HttpUtility.UrlDecode(normalizedRequestParameters) + "&oauth_signature=" + sig;
+            // The parameters are joined as normalized (percent-encoded), and the signature is
+            // percent-encoded too.
+            return normalizedUrl + "?" + normalizedRequestParameters + "&oauth_signature=" + Uri.EscapeDataString(sig);
         }
         /// <summary>
         /// This method generates a timestamp needed for sending HTTP Requests

@@ -326,9 +326,9 @@ namespace Dalnetia
             mt.Logging = this.Logging;
             mt.Notification = this.Notification;
             mt.SoftNotification = this.SoftNotification;
-            // The token holds the same list object, so attachments added after send are also seen
-            // by the deletion loop.
-            mt.Attachments = this.Attachments;
+            // The token holds a copy of the list, so attachments added after send are not deleted
+            // with this mail.
+            mt.Attachments = new List<AttachmentFile>(this.Attachments);
             mt.CallBackPointer = this.SoftNotificationAddress;
             if (this.Async)
             {
@@ -343,7 +343,9 @@ namespace Dalnetia
                     // In the synchronous path, results are reported here instead of by
                     // SendCompletedCallback, and flagged attachments are not deleted.
                     Client.Send(Message);
-                    if (mt.SoftNotification)
+                    // As in SendCompletedCallback, Notification decides whether a notice is shown,
+                    // and SoftNotification whether it is the soft notice or a message box.
+                    if (mt.Notification && mt.SoftNotification)
                     {
                         if (mt.CallBackPointer > 0)
                         {
@@ -363,6 +365,7 @@ namespace Dalnetia
                         }
 
                     }
+                    else if (mt.Notification) { MessageBox.Show(this.Subject + " erfolgreich gesendet an " + this.To[0] + ".", this.Subject + " gesendet", MessageBoxButtons.OK, MessageBoxIcon.Information); }
                     if (this.Logging)
                     {
                         using (FileStream fs = new FileStream(SMTPLog, FileMode.Append, FileAccess.Write))
@@ -388,6 +391,13 @@ namespace Dalnetia
                         }
                     }
                     return false;
+                }
+                finally
+                {
+                    // Disposing the attachments closes their files; then the message and client go.
+                    Message.Attachments.Dispose();
+                    Message.Dispose();
+                    Client.Dispose();
                 }
             }
             return true;

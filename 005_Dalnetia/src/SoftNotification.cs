@@ -225,8 +225,9 @@ namespace Dalnetia
         private void fadeIn(object sender, ElapsedEventArgs e)
         {
             // System.Timers.Timer fires on a pool thread, so Opacity is changed through Invoke on
-            // the UI thread. For example, maxOpacity 0.5 is reached after 10 ticks.
-            if (Opacity < maxOpacity)
+            // the UI thread. For example, maxOpacity 0.5 is reached after 10 ticks. A form closed
+            // meanwhile stops the timer as well.
+            if (!this.IsDisposed && Opacity < maxOpacity)
             {
                 this.Invoke(new setOpacityCallback(this.setOpacity), Opacity + 0.05);
             }
@@ -273,7 +274,7 @@ namespace Dalnetia
                     break;
                 case "Center":
                     // The margin is ignored here. An anchor not listed leaves Location unchanged.
-                    this.Location = new Point((int)(i.WorkingArea.Right * 0.5 - this.Width * 0.5), (int)(i.WorkingArea.Bottom * 0.5 - this.Height * 0.5));
+                    this.Location = new Point((int)(i.WorkingArea.Left + i.WorkingArea.Width * 0.5 - this.Width * 0.5), (int)(i.WorkingArea.Top + i.WorkingArea.Height * 0.5 - this.Height * 0.5));
                     break;
                 case "TopLeft":
                     this.Location = new Point(i.WorkingArea.Left + this.DisplayMargin, i.WorkingArea.Top + this.DisplayMargin);
@@ -344,11 +345,14 @@ namespace Dalnetia
         }
         private void CloseImage_MouseHover(object sender, EventArgs e)
         {
+            // The image shown before is released.
+            this.CloseImage.Image?.Dispose();
             this.CloseImage.Image = Image.FromStream(Assembly.GetExecutingAssembly().GetManifestResourceStream("Dalnetia.Resources.exithover.png"));
         }
 
         private void CloseImage_MouseLeave(object sender, EventArgs e)
         {
+            this.CloseImage.Image?.Dispose();
             this.CloseImage.Image = Image.FromStream(Assembly.GetExecutingAssembly().GetManifestResourceStream("Dalnetia.Resources.exit.png"));
         }
         #endregion

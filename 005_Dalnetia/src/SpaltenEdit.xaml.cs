@@ -142,6 +142,8 @@ namespace Dalnetia
             xmlFile = par;
             grdName = grdname;
             this.Fontsize = "";
+            // Each session starts unsaved.
+            this.retValue = false;
             LayoutData.GetColumns(xmlFile, grdName);
             Window view = new Window();
             view.Title = "Spalten anpassen - " + grdName;

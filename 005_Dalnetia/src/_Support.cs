@@ -86,12 +86,13 @@ namespace Dalnetia {
             layout.Load( file );
             // The file is expected to hold a layout element as the parent of its grid elements.
             XmlElement newlayout = ( XmlElement )layout.GetElementsByTagName( "layout" )[ 0 ];
-            XmlElement grid = null;
+            // One new grid takes the place of every grid of that name, or is added if there is none.
+            XmlElement grid = layout.CreateElement( "grid" );
             XmlNodeList grds = layout.GetElementsByTagName( "grid" );
-            for( var i = 0; i <= grds.Count - 1; i++ ) {
+            // The list follows the document, so it is walked backwards while grids are removed.
+            for( var i = grds.Count - 1; i >= 0; i-- ) {
                 if( grds[ i ].Attributes.Count > 0  && grds[ i ].Attributes[ "name" ].Value == grdname ) {
                     newlayout.RemoveChild( grds[ i ] );
-                    grid = layout.CreateElement( "grid" );
                     newlayout.AppendChild( grid );
                 }
             }
@@ -157,21 +158,21 @@ namespace Dalnetia {
                 datasource.Value = element.Datasource;
                 newcolumn.Attributes.Append( datasource );
 
-                XmlAttribute Xname = layout.CreateAttribute( "name" );
-                Xname.Value = grdname;
-                grid.Attributes.Append( Xname );
-                XmlAttribute f = layout.CreateAttribute( "fontsize" );
-                f.Value = fontsize;
-                grid.Attributes.Append( f );
-                XmlAttribute g = layout.CreateAttribute( "type" );
-                g.Value = grdtype;
-                grid.Attributes.Append( g );
-                XmlAttribute newIndicator = layout.CreateAttribute( "indicator" );
-                // A null indicator is stored as "False".
-                newIndicator.Value = indicator == true ? "True" : "False";
-                grid.Attributes.Append( newIndicator );
                 grid.AppendChild( newcolumn );
             }
+            XmlAttribute Xname = layout.CreateAttribute( "name" );
+            Xname.Value = grdname;
+            grid.Attributes.Append( Xname );
+            XmlAttribute f = layout.CreateAttribute( "fontsize" );
+            f.Value = fontsize;
+            grid.Attributes.Append( f );
+            XmlAttribute g = layout.CreateAttribute( "type" );
+            g.Value = grdtype;
+            grid.Attributes.Append( g );
+            XmlAttribute newIndicator = layout.CreateAttribute( "indicator" );
+            // A null indicator is stored as "False".
+            newIndicator.Value = indicator == true ? "True" : "False";
+            grid.Attributes.Append( newIndicator );
             newlayout.AppendChild( grid );
             layout.AppendChild( newlayout );
             // The file is overwritten in place, and nothing is kept from before the save.

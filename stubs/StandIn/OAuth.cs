@@ -1,5 +1,6 @@
-// Stand-in for a server protected by OAuth 1.0 (RFC 5849): it checks each request's HMAC-SHA1 signature against
-// the consumer and token secrets in credentials.txt and answers XML with the parameters it got, 401 otherwise.
+// Stand-in for a server protected by OAuth 1.0 (RFC 5849): it checks each request's HMAC-SHA1 signature (from the
+// Authorization header, else from the query) against the consumer and token secrets in credentials.txt and answers
+// XML with the parameters it got, 401 otherwise.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,6 +29,9 @@ namespace StandIn
                 .ToDictionary(m => m.Groups[1].Value, m => Uri.UnescapeDataString(m.Groups[2].Value));
             var parameters = new List<KeyValuePair<string, string>>();
             var query = HttpUtility.ParseQueryString(ctx.Request.Url.Query, Encoding.UTF8);
+            // Without an Authorization header, the oauth_ parameters come in the query (RFC 5849 3.5.3).
+            if (oauth.Count == 0)
+                oauth = query.AllKeys.Where(k => k != null && k.StartsWith("oauth_")).ToDictionary(k => k, k => query[k]);
             foreach (string key in query.AllKeys)
                 if (!oauth.ContainsKey(key))
                     foreach (var value in query.GetValues(key)) parameters.Add(new KeyValuePair<string, string>(key, value));

@@ -1,5 +1,5 @@
 // Replacement for Syncfusion.XlsIO, which no registry serves: the members Excel.cs uses (engine, application,
-// workbooks, worksheets, Range[..].Text, SaveAs), handed on to the served EPPlus, which writes the xlsx file.
+// workbooks, worksheets, Range[..].Text by address or row and column, SaveAs), handed on to the served EPPlus, which writes the xlsx file.
 using System;
 using System.IO;
 using OfficeOpenXml;
@@ -44,6 +44,7 @@ namespace Syncfusion.XlsIO
     public interface IRange
     {
         IRange this[string address] { get; }
+        IRange this[int row, int column] { get; }
         string Text { get; set; }
     }
 
@@ -97,6 +98,8 @@ namespace Syncfusion.XlsIO
             public IRange Range => this;
 
             public IRange this[string address] => new Worksheet(cells[address]);
+
+            public IRange this[int row, int column] => new Worksheet(cells[row, column]);
 
             public string Text
             {

@@ -374,7 +374,7 @@ namespace Dalnetia.xRechnung
                         BaseQuantity = new BaseQuantityClass()
                         {
                             unitCode = Position.Einheit,
-                            txt = "0"
+                            txt = "1"
                         },
                         AllowanceCharge = new AllowanceChargeClass()
                         {
@@ -413,12 +413,10 @@ namespace Dalnetia.xRechnung
             // Creating an XmlSerializer for a type builds its serialization code at runtime, so
             // each call pays that cost.
             var serializer = new XmlSerializer(typeof(Invoice));
-            // StreamWriter overwrites an existing file at xPath and writes UTF-8 by default.
-            TextWriter writer = new StreamWriter(xPath);
-            serializer.Serialize(writer, invoice, xmlNs);
-            // Disposal is skipped if Serialize throws, leaving the file handle open and a partial
-            // file on disk.
-            writer.Dispose();
+            // StreamWriter overwrites an existing file at xPath and writes UTF-8 by default; it is
+            // disposed also when Serialize throws.
+            using (TextWriter writer = new StreamWriter(xPath))
+                serializer.Serialize(writer, invoice, xmlNs);
             return true;
         }
     }
