@@ -109,8 +109,12 @@ namespace Backend.Tests
         public void Listings_are_added_revised_read_ended_and_relisted()
         {
             var ws = Create();
-            var added = JObject.Parse(ws.AddFixedPriceItem(Listing().ToString()));
+            var listing = Listing();
+            listing["GALLERYURL"].Last.AddAfterSelf(JObject.Parse("{\"Filename\":\"https://bilder.example/gipfel.jpg\"}"));
+            (listing["PAYPROFILEID"], listing["RETPROFILEID"], listing["SHIPPPROFILEID"]) = (51, 52, 53);
+            var added = JObject.Parse(ws.AddFixedPriceItem(listing.ToString()));
             Assert.Equal("true", (string)added["success"]);
+            Assert.Equal("https://bilder.example/gipfel.jpg", (string)added["pictures"][1]["filename"]);
             var id = (string)added["itemid"];
             var picture = ((string)added["pictures"][0]["filename"]).Split('/').Last();
             Assert.Equal(File.ReadAllBytes(Path.Combine(standIn.Data, "ebay", "schuh.png")), ebay.Pictures[picture]);
@@ -134,10 +138,13 @@ namespace Backend.Tests
             Assert.Equal(("Trekkingschuh Gipfel - Aktion", 0, 30m, "DE,AT"), ((string)details["TITLE"], (int)details["QUANTITY"], (decimal)details["DURATION"], (string)details["SHIPTOLOC"]));
             Assert.Equal("Grau;Blau", (string)details["ITEMSPECIFICS"][1]["Value"]);
             Assert.Equal(new[] { false, true }, details["SHIPSERV"].Select(s => (bool)s["INTERNATIONAL"]));
+            Assert.Equal((51L, 52L, 53L), ((long)details["PAYPROFILEID"], (long)details["RETPROFILEID"], (long)details["SHIPPPROFILEID"]));
+            Assert.Equal(0m, (decimal)JObject.Parse(ws.GetItemDetails("{\"itemid\":\"110000000102\"}"))["SHIPSERV"][1]["SHIPADDCOST"]);
 
             Assert.Equal("", ws.EndItem("{\"id\":\"" + id + "\",\"endreason\":1}"));
             Assert.Contains("already been closed", ws.EndItem("{\"id\":\"" + id + "\",\"endreason\":1}"));
-            ws.RelistItem("{\"id\":\"" + id + "\"}");
+            Assert.Equal("", ws.RelistItem("{\"id\":\"" + id + "\"}"));
+            Assert.Contains("is still active and cannot be relisted", ws.RelistItem("{\"id\":\"110000000101\"}"));
             var relisted = (string)ebay.Item(id).Element(Ns + "ListingDetails").Element(Ns + "RelistedItemID");
             var list = JArray.Parse(ws.GetItemList());
             Assert.Contains(list, a => (string)a["ITEMID"] == relisted && (string)a["STATUS"] == "Active");
@@ -170,7 +177,7 @@ namespace Backend.Tests
         public void ParseTemplate_fills_the_placeholders()
         {
             var html = "<h1><EBAY_TITLE></h1>\n<p><EBAY_SKU> <EBAY_PRIMCATEGORYID> <EBAY_UNBEKANNT>ab <EBAY_LOCATION></p>";
-            Assert.Equal("<h1>Trekkingschuh Gipfel</h1><p>A-500 11504 ab Berlin</p>", Create().ParseTemplate(html, Listing().ToString()));
+            Assert.Equal("<h1>Trekkingschuh Gipfel</h1>" + Environment.NewLine + "<p>A-500 11504 ab Berlin</p>", Create().ParseTemplate(html, Listing().ToString()));
         }
 
         [Fact]

@@ -539,7 +539,11 @@ namespace eBay
                 api.RelistFixedPriceItem(item, del_pictures);
 
             }
-            catch (Exception) { }
+            // As in EndItem, a failure comes back as its message.
+            catch (Exception ex)
+            {
+                s = ex.Message;
+            }
 
             return s;
         }
@@ -585,9 +589,11 @@ namespace eBay
 
                 
 
+                // The upload made the local pictures the picture list; the web pictures, which it
+                // replaced, are added to them. Without an upload they are still in the list.
                 foreach (Picture p in auction.GALLERYURL)
                 {
-                    if (p.Filename.Substring(0, 4) == "http")
+                    if (p.Filename.Substring(0, 4) == "http" && api.PictureFileList.Count > 0)
                     {
                         item.PictureDetails.PictureURL.Add(p.Filename);
                     }
@@ -623,6 +629,7 @@ namespace eBay
             catch (Exception ex)
             {
                 lw.Message(ex.Message);
+                s = "{\"success\":\"false\",\"messagetype\":\"error\",\"ebaymessage\":\"" + ex.Message + "\"}";
             }
             lw.CloseFile();
 
@@ -851,7 +858,7 @@ namespace eBay
                         auctionlist.Add(auction);
                       }
                 }
-            } while (api.ApiResponse.ActiveList.ItemArray.Count == 200);
+            } while (api.ApiResponse.ActiveList?.ItemArray?.Count == 200);
 
 
             pageNumber = 1;
@@ -939,7 +946,7 @@ namespace eBay
                         }
                     }
                 }
-            } while (api.ApiResponse.SoldList.OrderTransactionArray.Count == 200);
+            } while (api.ApiResponse.SoldList?.OrderTransactionArray?.Count == 200);
             pageNumber = 1;
             api = new GetMyeBaySellingCall(apiContext);
             api.UnsoldList = new ItemListCustomizationType();
@@ -1009,7 +1016,7 @@ namespace eBay
                         
                     }
                 }
-            } while (api.ApiResponse.UnsoldList.ItemArray.Count == 200);
+            } while (api.ApiResponse.UnsoldList?.ItemArray?.Count == 200);
             
             return JsonConvert.SerializeObject(auctionlist);
 
@@ -1045,7 +1052,8 @@ namespace eBay
                 
                 api.PictureFileList = new StringCollection();
                 
-                item.PictureDetails = new PictureDetailsType();
+                // CopyJsonToItem has put the web pictures into the picture details; they stay.
+                item.PictureDetails = item.PictureDetails ?? new PictureDetailsType();
                 item.PictureDetails.PhotoDisplay = PhotoDisplayCodeType.None;
                     
                 foreach (Picture p in auction.GALLERYURL)
@@ -1058,6 +1066,19 @@ namespace eBay
                 
                 api.AddFixedPriceItem(item);
                 auction.ITEMID = item.ItemID;
+                // The upload made the local pictures the picture list; the web pictures are added
+                // to the new listing afterwards, as in ReviseItem.
+                if (api.PictureFileList.Count > 0 && auction.GALLERYURL.Any(p => p.Filename.Substring(0, 4) == "http"))
+                {
+                    foreach (Picture p in auction.GALLERYURL)
+                    {
+                        if (p.Filename.Substring(0, 4) == "http")
+                        {
+                            item.PictureDetails.PictureURL.Add(p.Filename);
+                        }
+                    }
+                    new ReviseFixedPriceItemCall(apiContext).ReviseFixedPriceItem(item, new StringCollection());
+                }
 
                 lw.Message("Auction " + auction.ITEMID + " wurde generiert");
                 
@@ -1127,7 +1148,16 @@ namespace eBay
             item.ShippingPackageDetails = new ShipPackageDetailsType();
             item.ShippingPackageDetails.ShippingPackage = ShippingPackageCodeType.PackageThickEnvelope;
             
-            api.ReviseFixedPriceItem(item, scol);
+            try
+            {
+                api.ReviseFixedPriceItem(item, scol);
+            }
+            catch
+            {
+                // The log is closed before the failure goes on to the caller.
+                lw.CloseFile();
+                throw;
+            }
                         
             s = "{\"success\":\"true\"}";            
             if (api.ApiResponse != null)
@@ -1283,7 +1313,8 @@ namespace eBay
 
                    x = line.IndexOf("<EBAY");
                }
-               if (x == -1) pagetext = pagetext + line;
+               // The line breaks of the template are kept, but for the last line.
+               if (x == -1) pagetext = pagetext + line + (lineOut.Peek() >= 0 ? Environment.NewLine : "");
 
            }
            lineOut.Close();
@@ -1505,7 +1536,8 @@ namespace eBay
                     ifp.EBAYDESC = isso.ShippingService;
                     ifp.INTERNATIONAL = true;
                     ifp.SHIPCOST = Convert.ToDecimal(isso.ShippingServiceCost.Value);
-                    ifp.SHIPADDCOST = Convert.ToDecimal(isso.ShippingServiceAdditionalCost.Value);
+                    // As for the domestic options, a missing additional cost is 0.
+                    ifp.SHIPADDCOST = isso.ShippingServiceAdditionalCost != null ? Convert.ToDecimal(isso.ShippingServiceAdditionalCost.Value) : 0m;
                     ifp.PRIORITY = isso.ShippingServicePriority;
                     ifp.DESCRIPTION = "";
                     ifp.SHRANGE = "";
@@ -1522,11 +1554,11 @@ namespace eBay
                 if (item.SellerProfiles != null)
                 {
                     auction.SHIPPPROFILEID = item.SellerProfiles.SellerShippingProfile.ShippingProfileID;
-                    auction.SHIPPPROFILENAME = item.SellerProfiles.SellerShippingProfile.ShippingProfileName + "\",";
+                    auction.SHIPPPROFILENAME = item.SellerProfiles.SellerShippingProfile.ShippingProfileName;
                     auction.RETPROFILEID = item.SellerProfiles.SellerReturnProfile.ReturnProfileID;
-                    auction.RETPROFILENAME = item.SellerProfiles.SellerReturnProfile.ReturnProfileName + "\",";
+                    auction.RETPROFILENAME = item.SellerProfiles.SellerReturnProfile.ReturnProfileName;
                     auction.PAYPROFILEID = item.SellerProfiles.SellerPaymentProfile.PaymentProfileID;
-                    auction.PAYPROFILENAME = item.SellerProfiles.SellerPaymentProfile.PaymentProfileName + "\",";
+                    auction.PAYPROFILENAME = item.SellerProfiles.SellerPaymentProfile.PaymentProfileName;
                 }
 
 
@@ -1538,7 +1570,7 @@ namespace eBay
                 if (this.LogResponse)
                 {
                     string s_filename = "GetItemDetails_" + DateTime.Now.ToShortDateString() + "_" + DateTime.Now.ToShortTimeString() + "" + "";
-                    s_filename = s_filename.Replace('.', '_').Replace(':', '_') + ".json";
+                    s_filename = s_filename.Replace('.', '_').Replace(':', '_').Replace('/', '_') + ".json";
 
                     System.IO.File.WriteAllText(sLogResponse + s_filename, s);
                 }
@@ -1626,6 +1658,14 @@ namespace eBay
                 item.SellerProfiles = new SellerProfilesType
                 {
                     SellerPaymentProfile = new SellerPaymentProfileType()
+                    {
+                        PaymentProfileID = auction.PAYPROFILEID
+                    },
+                    // The return profile goes with the payment profile.
+                    SellerReturnProfile = new SellerReturnProfileType()
+                    {
+                        ReturnProfileID = auction.RETPROFILEID
+                    }
                 };
             }
             item.PaymentMethods = new BuyerPaymentMethodCodeTypeCollection();
@@ -1672,13 +1712,11 @@ namespace eBay
             item.ShippingDetails.InternationalShippingServiceOption = new InternationalShippingServiceOptionsTypeCollection();
             if (auction.SHIPPPROFILEID > 0)
             {
-                item.SellerProfiles = new SellerProfilesType();
-                item.SellerProfiles = new SellerProfilesType
+                // The payment and return profiles set above stay.
+                item.SellerProfiles = item.SellerProfiles ?? new SellerProfilesType();
+                item.SellerProfiles.SellerShippingProfile = new SellerShippingProfileType
                 {
-                    SellerShippingProfile = new SellerShippingProfileType
-                    {
-                        ShippingProfileID = auction.SHIPPPROFILEID,
-                    }
+                    ShippingProfileID = auction.SHIPPPROFILEID,
                 };
             }
             foreach (ShippingService ss in auction.SHIPSERV.Where(s => s.INTERNATIONAL == false))
@@ -1787,14 +1825,16 @@ namespace eBay
                         {
                             if (pos.PICTURE.Substring(0, 4) != "http")
                             {
-                                pics.Add(uploadPicture(pos.PICTURE, apiContext));
+                                // A picture that could not be uploaded is left out.
+                                string url = uploadPicture(pos.PICTURE, apiContext);
+                                if (url != "") pics.Add(url);
                             }
                             else
                             {
                                 pics.Add(pos.PICTURE);
                             }
                             pictures.PictureURL = pics;
-                            picture.VariationSpecificPictureSet.Add(pictures);
+                            if (pics.Count > 0) picture.VariationSpecificPictureSet.Add(pictures);
                         }
 
 
@@ -1954,7 +1994,7 @@ namespace eBay
             request.AddHeader("authorization", "Bearer "+userAccessToken);
             request.AddHeader("Accept", "application/json");
             request.AddHeader("content-type", "application/json");
-            request.AddParameter("application/json", ParameterType.RequestBody);
+            request.AddParameter("application/json", "", ParameterType.RequestBody);
 
             IRestResponse response = client.Execute(request);
 
@@ -1966,7 +2006,7 @@ namespace eBay
             request.AddHeader("authorization", "Bearer " + userAccessToken);
             request.AddHeader("Accept", "application/json");
             request.AddHeader("content-type", "application/json");
-            request.AddParameter("application/json", ParameterType.RequestBody);
+            request.AddParameter("application/json", "", ParameterType.RequestBody);
 
             response = client.Execute(request);
 
@@ -1978,7 +2018,7 @@ namespace eBay
             request.AddHeader("authorization", "Bearer " + userAccessToken);
             request.AddHeader("Accept", "application/json");
             request.AddHeader("content-type", "application/json");
-            request.AddParameter("application/json", ParameterType.RequestBody);
+            request.AddParameter("application/json", "", ParameterType.RequestBody);
 
             response = client.Execute(request);
 
@@ -2006,43 +2046,50 @@ namespace eBay
         private string GetAuthorizationCode(string authorizationUrl)
         {
             IWebDriver driver = new ChromeDriver();
-            driver.Navigate().GoToUrl(authorizationUrl);
-            // Wait until page is loaded
-            driver.FindElement(By.Id("userid"));
-            Thread.Sleep(2000);
-            // Wait until the user has signed in
-
+            // The browser is quit also when the sign-in or consent page is not as expected.
             try
             {
-                 while (true)
-            {
+                driver.Navigate().GoToUrl(authorizationUrl);
+                // Wait until page is loaded
                 driver.FindElement(By.Id("userid"));
                 Thread.Sleep(2000);
-            }
+                // Wait until the user has signed in
+
+                try
+                {
+                     while (true)
+                {
+                    driver.FindElement(By.Id("userid"));
+                    Thread.Sleep(2000);
+                }
                
+                }
+                catch
+                {
+
+                }
+
+                string url = driver.Url;
+
+                // Optional: If the consent had not been given before hand you will need to use this button to grant before the url with the included code will appear
+                if (url.Contains("/consents"))
+                {
+                    driver.FindElement(By.Id("submit")).Click();
+
+                    // Wait until page is loaded
+                    Thread.Sleep(2000);
+                    url = driver.Url;
+                }
+
+                int codestart = url.IndexOf('?');
+                string queryString = codestart < url.Length - 1 ? url.Substring(codestart + 1) : string.Empty;
+                string authCode = HttpUtility.ParseQueryString(queryString).Get("code");
+                return authCode;
             }
-            catch
+            finally
             {
-
+                driver.Quit();
             }
-
-            string url = driver.Url;
-
-            // Optional: If the consent had not been given before hand you will need to use this button to grant before the url with the included code will appear
-            if (url.Contains("/consents"))
-            {
-                driver.FindElement(By.Id("submit")).Click();
-
-                // Wait until page is loaded
-                Thread.Sleep(2000);
-                url = driver.Url;
-            }
-
-            int codestart = url.IndexOf('?');
-            string queryString = codestart < url.Length - 1 ? url.Substring(codestart + 1) : string.Empty;
-            string authCode = HttpUtility.ParseQueryString(queryString).Get("code");
-            driver.Quit();
-            return authCode;
         }
         public string to850(string inString)
         {
