@@ -1068,14 +1068,12 @@ namespace eBay
                 auction.ITEMID = item.ItemID;
                 // The upload made the local pictures the picture list; the web pictures are added
                 // to the new listing afterwards, as in ReviseItem.
-                if (api.PictureFileList.Count > 0 && auction.GALLERYURL.Any(p => p.Filename.Substring(0, 4) == "http"))
+                var webPictures = auction.GALLERYURL.Where(p => p.Filename.Substring(0, 4) == "http").ToList();
+                if (api.PictureFileList.Count > 0 && webPictures.Count > 0)
                 {
-                    foreach (Picture p in auction.GALLERYURL)
+                    foreach (Picture p in webPictures)
                     {
-                        if (p.Filename.Substring(0, 4) == "http")
-                        {
-                            item.PictureDetails.PictureURL.Add(p.Filename);
-                        }
+                        item.PictureDetails.PictureURL.Add(p.Filename);
                     }
                     new ReviseFixedPriceItemCall(apiContext).ReviseFixedPriceItem(item, new StringCollection());
                 }

@@ -68,7 +68,7 @@ namespace Dalnetia
             try
             {
                 // A URL that the last Prepare made goes back to the URL its parameters were added to.
-                if (this.URL != null && this.URL == preparedURL)
+                if (this.URL == preparedURL)
                     this.URL = baseURL;
                 baseURL = this.URL;
                 // With no parameters, URL is left unchanged.
