@@ -1,5 +1,5 @@
 // The host's part for Amazon: reports and feeds against the MWS stand-in.
-LoadAssembly(Environment.GetEnvironmentVariable("ROOT") + "/001_Amazon/bin/Debug/net48/Amazon.dll");
+LoadAssembly(Environment.GetEnvironmentVariable("ROOT") + "/Amazon/bin/Debug/net48/Amazon.dll");
 using Amazon;
 var ws = new WebService();
 ws.accessKeyId = "AKIAEXAMPLE";

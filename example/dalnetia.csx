@@ -1,5 +1,5 @@
 // The host's part for Dalnetia: Crypt, StringBuilderWrapper, column layouts, XRechnung export, AmazonConnector.
-LoadAssembly(Environment.GetEnvironmentVariable("ROOT") + "/005_Dalnetia/bin/Debug/net48/Dalnetia.dll");
+LoadAssembly(Environment.GetEnvironmentVariable("ROOT") + "/Dalnetia/bin/Debug/net48/Dalnetia.dll");
 using System.IO;
 using Dalnetia;
 var c = new Crypt();

@@ -1,5 +1,5 @@
 // The host's part for Datalayer: the dBase folder from the settings, queries, SQL builders and the ODBC DSN.
-LoadAssembly(Environment.GetEnvironmentVariable("ROOT") + "/002_Datalayer/bin/Debug/net48/Datalayer.dll");
+LoadAssembly(Environment.GetEnvironmentVariable("ROOT") + "/Datalayer/bin/Debug/net48/Datalayer.dll");
 LoadAssembly("System.Data");
 using Datalayer;
 var db = new DalnetiaDatabase();

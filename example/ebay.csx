@@ -1,7 +1,7 @@
 // The host's part for eBay: trading calls against the eBay stand-in.
-LoadAssembly(Environment.GetEnvironmentVariable("ROOT") + "/003_eBay/bin/Debug/net48/eBay.dll");
+LoadAssembly(Environment.GetEnvironmentVariable("ROOT") + "/eBay/bin/Debug/net48/eBay.dll");
 using System.IO;
-LoadAssembly(Environment.GetEnvironmentVariable("ROOT") + "/003_eBay/bin/Debug/net48/Newtonsoft.Json.dll");
+LoadAssembly(Environment.GetEnvironmentVariable("ROOT") + "/eBay/bin/Debug/net48/Newtonsoft.Json.dll");
 var standin = Environment.GetEnvironmentVariable("STANDIN");
 var ws = new eBay.WebService();
 ws.APIServerUrl = standin + "/ebay/ws";

@@ -1,6 +1,6 @@
 // The host's part for Gambio: orders, parcel services, products, pictures, categories, stock and taxes.
-LoadAssembly(Environment.GetEnvironmentVariable("ROOT") + "/004_Gambio/bin/Debug/net48/Gambio.dll");
-LoadAssembly(Environment.GetEnvironmentVariable("ROOT") + "/002_Datalayer/bin/Debug/net48/Datalayer.dll");
+LoadAssembly(Environment.GetEnvironmentVariable("ROOT") + "/Gambio/bin/Debug/net48/Gambio.dll");
+LoadAssembly(Environment.GetEnvironmentVariable("ROOT") + "/Datalayer/bin/Debug/net48/Datalayer.dll");
 var ws = new Gambio.WebService();
 ws.ServerUrl = Environment.GetEnvironmentVariable("STANDIN") + "/gambio";
 ws.GambioToken = "falsch";
@@ -32,7 +32,7 @@ Console.WriteLine("UpdateProductQuantity: " + ws.UpdateProductQuantity(newId, "{
 Console.WriteLine("CreateProductLink: " + ws.CreateProductLink(newId, 1) + ", GetProductLink: " + ws.GetProductLink(newId) + ", DeleteProductLink: " + ws.DeleteProductLink(newId, 1));
 Console.WriteLine("DeleteProduct: " + ws.DeleteProduct(newId));
 ws.Command = "product_images";
-Console.WriteLine("UploadPicture: " + ws.UploadPicture("hausschuh.png", Environment.GetEnvironmentVariable("ROOT") + "/005_Dalnetia/Resources/accept_64.png") + ", again: " + ws.UploadPicture("hausschuh.png", Environment.GetEnvironmentVariable("ROOT") + "/005_Dalnetia/Resources/accept_64.png"));
+Console.WriteLine("UploadPicture: " + ws.UploadPicture("hausschuh.png", Environment.GetEnvironmentVariable("ROOT") + "/Dalnetia/Resources/accept_64.png") + ", again: " + ws.UploadPicture("hausschuh.png", Environment.GetEnvironmentVariable("ROOT") + "/Dalnetia/Resources/accept_64.png"));
 ws.Command = "categories";
 Console.WriteLine("GetCategories: " + ws.GetCategories());
 Console.WriteLine("GetCategoryChildren(1): " + ws.GetCategoryChildren(1));

@@ -1,5 +1,5 @@
 // The host's part for Shoepping: read the orders, confirm one, report a shipment.
-LoadAssembly(Environment.GetEnvironmentVariable("ROOT") + "/006_Shoepping/bin/Debug/net48/Shoepping.dll");
+LoadAssembly(Environment.GetEnvironmentVariable("ROOT") + "/Shoepping/bin/Debug/net48/Shoepping.dll");
 using Shoepping;
 var ws = new WebService();
 ws.ServerUrl = Environment.GetEnvironmentVariable("STANDIN") + "/shoepping";

@@ -1,5 +1,5 @@
 // The host's part for TemplateEditor: open the editor with a title, read back what it made.
-LoadAssembly(Environment.GetEnvironmentVariable("ROOT") + "/007_TemplateEditor/bin/Debug/net48/TemplateEditor.dll");
+LoadAssembly(Environment.GetEnvironmentVariable("ROOT") + "/TemplateEditor/bin/Debug/net48/TemplateEditor.dll");
 using TemplateEditor;
 var t = new TemplateEdit();
 t.ebayuser = "schuh & mehr";
