@@ -56,15 +56,14 @@ namespace Shoepping
         public string UpdateTrackingNr(string trackingnr, string orderid,string pdffile)
         {
             var l_file = "";
-            var l_filetype = "";
+            var l_filename = "";
             // The PDF is read and Base64-encoded before any request is built, so a missing file
             // throws here and nothing is sent.
             if (pdffile!="")
             {
                 l_file = Convert.ToBase64String(File.ReadAllBytes(pdffile));
-                // Despite the variable name, this holds the file name with extension, which the
-                // server receives as invoiceFilename.
-                l_filetype = Path.GetFileName(pdffile);
+                // The file name with extension, which the server receives as invoiceFilename.
+                l_filename = Path.GetFileName(pdffile);
             }
             var client = new RestClient(ServerUrl + "/orders");
             var request = new RestRequest(Method.POST);
@@ -92,7 +91,7 @@ namespace Shoepping
             if (pdffile!= "")
             {
                 body = body + "<invoiceFile>" + l_file + "</invoiceFile>";
-                body = body + "<invoiceFilename>" + System.Security.SecurityElement.Escape(l_filetype) + "</invoiceFilename>";
+                body = body + "<invoiceFilename>" + System.Security.SecurityElement.Escape(l_filename) + "</invoiceFilename>";
             }
             body = body + "</orderShipped>";
             body = body + "</order>";
