@@ -94,18 +94,18 @@ namespace Gambio
 		{
 			if (statuses == null)
 			{
-				var requests = new RestRequest(Method.GET);
-				requests.AddHeader("authorization", $"Bearer {GambioToken}");
-				requests.AddHeader("content-type", "application/json");
-				var clients = new RestClient($"{ServerUrl}/order_statuses");
-				var respo = clients.Execute(requests);
-				if (respo.StatusCode != System.Net.HttpStatusCode.OK)
+				var request = new RestRequest(Method.GET);
+				request.AddHeader("authorization", $"Bearer {GambioToken}");
+				request.AddHeader("content-type", "application/json");
+				var client = new RestClient($"{ServerUrl}/order_statuses");
+				var response = client.Execute(request);
+				if (response.StatusCode != System.Net.HttpStatusCode.OK)
 				{
-					dynamic o = JObject.Parse(respo.Content);
+					dynamic o = JObject.Parse(response.Content);
 					LastError = o.message;
 					return false;
 				}
-				statuses = JsonConvert.DeserializeObject<List<GamStatus>>(respo.Content);
+				statuses = JsonConvert.DeserializeObject<List<GamStatus>>(response.Content);
 			}
 
 			// Every successful call switches response logging on, whatever value the caller set
@@ -252,9 +252,9 @@ namespace Gambio
 			var cl = new RestClient($"{ServerUrl}/{Command}");
 			var resp = cl.Execute(request);
 			// The response is a bare JSON array, so it is wrapped in an object under the key
-			// "hallo" to let JObject.Parse read it.
-			dynamic o = JObject.Parse("{\"hallo\":" + resp.Content + "}");
-			foreach (var pservice in o.hallo)
+			// "parcelServices" to let JObject.Parse read it.
+			dynamic o = JObject.Parse("{\"parcelServices\":" + resp.Content + "}");
+			foreach (var pservice in o.parcelServices)
 			{
 				var p = new ParcelServices();
 				p.Id = pservice.id;
@@ -317,8 +317,8 @@ namespace Gambio
 			request.AddHeader("content-type", "application/json");
 			request.AddParameter("application/json", sjson, ParameterType.RequestBody);
 			var response = cl.Execute(request);
-			dynamic rgo = JObject.Parse(response.Content);
-			var client = new RestClient($"{ServerUrl}/{Command}/{rgo.id}/links");
+			dynamic reply = JObject.Parse(response.Content);
+			var client = new RestClient($"{ServerUrl}/{Command}/{reply.id}/links");
 			var stringtest = "{\"categoryId\":1}";
 			var request1 = new RestRequest(Method.POST);
 			request1.AddHeader("authorization", $"Bearer {GambioToken}");
@@ -327,16 +327,15 @@ namespace Gambio
 
 			client.Execute(request1);
 
-			return Convert.ToInt32(Convert.ToString(rgo.id));
+			return Convert.ToInt32(Convert.ToString(reply.id));
 		}
 
 		public string MyTest2()
 		{
-			string sconn;
-			sconn = "SELECT * FROM SHOEPPORDERS";
+			var sql = "SELECT * FROM SHOEPPORDERS";
 			var conn = new OleDbConnection(@"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=C:\Users\Public\Documents\DalnetiaDB\Entwicklung; Extended Properties = dBASE IV");
 			conn.Open();
-			var cmd = new OleDbCommand(sconn, conn);
+			var cmd = new OleDbCommand(sql, conn);
 			var dr = cmd.ExecuteReader();
 			do
 			{
@@ -384,12 +383,11 @@ namespace Gambio
 
 		public string UpdateQuantity()
 		{
-			string sconn;
-			sconn = "SELECT * FROM GAMBIOPRODUCT WHERE SHOPID = ?";
-			var conn = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Database + @"; Extended Properties = dBASE IV";
-			var connec = new OleDbConnection(conn);
-			connec.Open();
-			var cmd = new OleDbCommand(sconn, connec);
+			var sql = "SELECT * FROM GAMBIOPRODUCT WHERE SHOPID = ?";
+			var connString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Database + @"; Extended Properties = dBASE IV";
+			var conn = new OleDbConnection(connString);
+			conn.Open();
+			var cmd = new OleDbCommand(sql, conn);
 			// A null ShopId is passed as an empty string.
 			cmd.Parameters.AddWithValue("@shopid", ShopId ?? string.Empty);
 			var dr = cmd.ExecuteReader();
@@ -398,10 +396,10 @@ namespace Gambio
 			while (dr.Read())
 			{
 				double qty = 0;
-				var sl = "SELECT LAGERBESTA FROM ARTIKEL WHERE ARTIKELNR = ?";
-				var conni = new OleDbConnection(conn);
+				var sqli = "SELECT LAGERBESTA FROM ARTIKEL WHERE ARTIKELNR = ?";
+				var conni = new OleDbConnection(connString);
 				conni.Open();
-				var cmdi = new OleDbCommand(sl, conni);
+				var cmdi = new OleDbCommand(sqli, conni);
 				// Column index 2 of GAMBIOPRODUCT holds the article number used to look up the
 				// local stock; changing the table's column order changes which value is matched.
 				cmdi.Parameters.AddWithValue("@artikelnr", Convert.ToString(dr[2]));
@@ -416,16 +414,15 @@ namespace Gambio
 
 				conni.Close();
 				var pid = (double)dr["productid"];
-				var qth = qty;
-				if (qth >= 0)
+				if (qty >= 0)
 				{
 					// Each entry has the form {"id":"12","quantity":"5"}, both values written as
 					// strings and followed by a comma; the loop adds only stock levels of zero or
 					// more.
-					js = js + string.Format("{{\"id\":\"{0}\",\"quantity\":\"{1}\"}},", pid, qth);
+					js = js + string.Format("{{\"id\":\"{0}\",\"quantity\":\"{1}\"}},", pid, qty);
 				}
 			}
-			connec.Close();
+			conn.Close();
 			// The trailing comma is trimmed before closing the array, so no rows give "[]" and two
 			// rows give "[{...},{...}]".
 			js = js.TrimEnd(',') + "]";
@@ -488,14 +485,13 @@ namespace Gambio
 			request.AddFile("upload_product_image", file);
 
 			var resp = cl.Post(request);
-			dynamic rgo = JObject.Parse(resp.Content);
-			return rgo.filename;
+			dynamic reply = JObject.Parse(resp.Content);
+			return reply.filename;
 		}
 
 		public string GetOrderDetails(int orderId)
 		{
-			var sid = string.Empty;
-			sid = "/" + orderId.ToString();
+			var sid = "/" + orderId.ToString();
 			var cl = new RestClient($"{ServerUrl}/orders{sid}");
 			var request = new RestRequest(Method.GET);
 			request.AddHeader("authorization", $"Bearer {GambioToken}");
@@ -609,8 +605,7 @@ namespace Gambio
 		/// </summary>
 		public object OrderValue(string fld)
 		{
-			string[] fields;
-			fields = fld.Split('.');
+			string[] fields = fld.Split('.');
 			dynamic val = null;
 			var ord = order;
 			dynamic s;
@@ -745,8 +740,7 @@ namespace Gambio
 			request.AddParameter("application/json", nbody, ParameterType.RequestBody);
 			var client = new RestClient($"{ServerUrl}/{Command}/" + orderid + "/status");
 			var resp = client.Execute(request);
-			var rt = resp.Content;
-			return rt;
+			return resp.Content;
 		}
 
 		public string CreateProductLink(int prodId, int catId)
@@ -954,45 +948,43 @@ namespace Gambio
 			var taxes = JsonConvert.DeserializeObject<List<GamTaxes>>(resp.Content);
 			foreach (var t in taxes)
 			{
-				var sconn = "SELECT GAMBIOID FROM GAMBIOTAX WHERE GAMBIOID = ?";
-				var conn = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Database + @"; Extended Properties = dBASE IV";
-				var conne = new OleDbConnection(conn);
-				conne.Open();
-				var cmd = new OleDbCommand(sconn, conne);
+				var sql = "SELECT GAMBIOID FROM GAMBIOTAX WHERE GAMBIOID = ?";
+				var connString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Database + @"; Extended Properties = dBASE IV";
+				var conn = new OleDbConnection(connString);
+				conn.Open();
+				var cmd = new OleDbCommand(sql, conn);
 				cmd.Parameters.AddWithValue("@id", t.id);
 				var dr = cmd.ExecuteReader();
 				if (dr.Read())
 				{
 					// Parameters are positional with Jet OLE DB, so they have to be added in the
 					// same order as the question marks: rate, title, id.
-					var sconni = "UPDATE GAMBIOTAX SET TAXRATE = ?, TITLE = ? WHERE GAMBIOID = ?";
-					var connei = new OleDbConnection(conn);
-					connei.Open();
-					var cmdi = new OleDbCommand(sconni, connei);
+					var sqli = "UPDATE GAMBIOTAX SET TAXRATE = ?, TITLE = ? WHERE GAMBIOID = ?";
+					var conni = new OleDbConnection(connString);
+					conni.Open();
+					var cmdi = new OleDbCommand(sqli, conni);
 					cmdi.Parameters.AddWithValue("@taxrate", t.taxRates[0].taxRate);
 					cmdi.Parameters.AddWithValue("@title", t.title ?? string.Empty);
 					cmdi.Parameters.AddWithValue("@id", dr["GAMBIOID"]);
 					cmdi.ExecuteNonQuery();
-					connei.Close();
+					conni.Close();
 				}
 				else
 				{
-					var connei = new OleDbConnection(conn);
+					var conni = new OleDbConnection(connString);
 					// The values are added in the column order GAMBIOID, TAXRATE, TITLE, since Jet
 					// matches parameters by position.
-					var sconni = "INSERT INTO GAMBIOTAX (GAMBIOID, TAXRATE, TITLE) VALUES (?, ?, ?)";
-					connei.Open();
-					var cmdi = new OleDbCommand(sconni, connei);
+					var sqli = "INSERT INTO GAMBIOTAX (GAMBIOID, TAXRATE, TITLE) VALUES (?, ?, ?)";
+					conni.Open();
+					var cmdi = new OleDbCommand(sqli, conni);
 					cmdi.Parameters.AddWithValue("@id", t.id);
 					cmdi.Parameters.AddWithValue("@taxrate", t.taxRates[0].taxRate);
 					cmdi.Parameters.AddWithValue("@title", t.title ?? string.Empty);
 					cmdi.ExecuteNonQuery();
-					connei.Close();
+					conni.Close();
 				}
-				conne.Close();
+				conn.Close();
 			}
-
-			return;
 		}
 	}
 }
