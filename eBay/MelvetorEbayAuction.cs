@@ -4,8 +4,6 @@ using eBay.Service.Call;
 using eBay.Service.Core.Soap;
 using eBay.Service.Core.Sdk;
 using eBay.Service.Util;
-using eBay.Service.Core.Sdk;
-using eBay.Service.Util;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Reflection;
@@ -119,11 +117,11 @@ namespace eBay
 
 		public Service.Core.Soap.CurrencyCodeType GetCurrency(string currcy)
 		{
-			string[] currecyNames = Enum.GetNames(typeof(Service.Core.Soap.CurrencyCodeType));
-			Array currenyValues = Enum.GetValues(typeof(Service.Core.Soap.CurrencyCodeType));
+			string[] currencyNames = Enum.GetNames(typeof(Service.Core.Soap.CurrencyCodeType));
+			Array currencyValues = Enum.GetValues(typeof(Service.Core.Soap.CurrencyCodeType));
 			// FindIndex returns -1 for an unknown or differently cased name, and GetValue(-1) then
 			// throws instead of returning a default currency.
-			return (Service.Core.Soap.CurrencyCodeType)currenyValues.GetValue(Array.FindIndex(currecyNames, s => s == currcy));
+			return (Service.Core.Soap.CurrencyCodeType)currencyValues.GetValue(Array.FindIndex(currencyNames, s => s == currcy));
 		}
 		public Service.Core.Soap.CountryCodeType GetCountry(string ctry)
 		{
@@ -260,8 +258,6 @@ namespace eBay
 			{
 				writer.Formatting = System.Xml.Formatting.Indented;
 				serializer.Serialize(writer, item);
-				// BaseStream is the same MemoryStream, so this reassignment leaves mem unchanged.
-				mem = (System.IO.MemoryStream)writer.BaseStream;
 				// The UTF-8 writer emits a byte order mark first, so the decoded string starts
 				// with that mark before the XML declaration.
 				string outPut = System.Text.UTF8Encoding.UTF8.GetString(mem.ToArray());

@@ -182,7 +182,7 @@ namespace eBay
             }
             catch (Exception ex)
             {
-                return ex.Message.ToString();
+                return ex.Message;
             }
         }
 
@@ -1105,8 +1105,7 @@ namespace eBay
             }
             catch (Exception ex)
             {
-                string error = "";
-                error = ex.Message;
+                string error = ex.Message;
                 lw.Message("eBay Error: " + error);
                 s = "{\"success\":\"false\",\"messagetype\":\"error\",\"ebaymessage\":\"" + ex.Message + "\"}";
                 auction.STATUS = error;
@@ -1355,7 +1354,6 @@ namespace eBay
             
             
             GetItemCall Ecall = new GetItemCall(apiContext);
-            item = new ItemType();
             Ecall.IncludeItemSpecifics = true;
             Ecall.DetailLevelList.Add(DetailLevelCodeType.ReturnAll);     
             item = Ecall.GetItem(artikel);
@@ -1652,7 +1650,6 @@ namespace eBay
            
             if (auction.PAYPROFILEID > 0)
             {
-                item.SellerProfiles = new SellerProfilesType();
                 item.SellerProfiles = new SellerProfilesType
                 {
                     SellerPaymentProfile = new SellerPaymentProfileType()
@@ -1669,8 +1666,7 @@ namespace eBay
             item.PaymentMethods = new BuyerPaymentMethodCodeTypeCollection();
             foreach(PayingService ps in auction.PAYSERV)
             {
-                BuyerPaymentMethodCodeType bpmct = new BuyerPaymentMethodCodeType();
-                bpmct = 0;
+                BuyerPaymentMethodCodeType bpmct = 0;
                 switch (ps.PaymentMethod)
                 {
                     case "PayPal":
@@ -1783,7 +1779,7 @@ namespace eBay
 
             foreach (MelvetorEbayAuctionPos pos in auction.VARIATIONS)
             {
-                VariationType variatio = new VariationType();
+                VariationType variation = new VariationType();
                 
 
                 NameValueListTypeCollection Specifics = new NameValueListTypeCollection();
@@ -1799,17 +1795,17 @@ namespace eBay
 
 
                 }
-                variatio.VariationSpecifics = Specifics;
+                variation.VariationSpecifics = Specifics;
                 //Preisüberschrift für Variationen in ebay - hier kann der Basispreis überschrieben werden.
                 AmountType StartPrice = new AmountType();
                 StartPrice.Value = (double)pos.PRICE;
                 StartPrice.currencyID = (CurrencyCodeType)Enum.Parse(typeof(CurrencyCodeType), auction.CURRENCY);
-                variatio.StartPrice = StartPrice;
-                variatio.Quantity = (int)pos.QUANTITY;
-                variatio.SKU = pos.SKU.ToString();
-                variatio.VariationProductListingDetails = new VariationProductListingDetailsType();
-                variatio.VariationProductListingDetails.EAN = pos.EAN;
-                item.Variations.Variation.Add(variatio);
+                variation.StartPrice = StartPrice;
+                variation.Quantity = (int)pos.QUANTITY;
+                variation.SKU = pos.SKU.ToString();
+                variation.VariationProductListingDetails = new VariationProductListingDetailsType();
+                variation.VariationProductListingDetails.EAN = pos.EAN;
+                item.Variations.Variation.Add(variation);
                 
                 foreach (VarAttribute att in pos.ATTRIBUTES)
                 {
@@ -1903,9 +1899,8 @@ namespace eBay
             string sresult = string.Empty;
 
             GetItemCall Ecall = new GetItemCall(apiContext);
-            ItemType item = new ItemType();
             Ecall.DetailLevelList.Add(DetailLevelCodeType.ReturnAll);
-            item = Ecall.GetItem(this.item.ItemID);
+            ItemType item = Ecall.GetItem(this.item.ItemID);
 
             sresult = "{\"success\":\"true\",\"itemid\":\"" + item.ItemID + "\",\"pictures\":[";
 
