@@ -52,10 +52,9 @@ namespace Dalnetia
                 Guid uuid = Guid.NewGuid();
                 var pathLogfile = AppDomain.CurrentDomain.BaseDirectory + @"\RepricerLogs\Input Files";
                 Directory.CreateDirectory(pathLogfile);
-                string path = pathLogfile;
                 // A fresh GUID per call keeps concurrent or repeated updates from overwriting one
                 // another's feed file.
-                path = System.IO.Path.Combine(path, "QuantityUpdateAmazonItem_" + uuid.ToString() + ".txt");
+                string path = System.IO.Path.Combine(pathLogfile, "QuantityUpdateAmazonItem_" + uuid.ToString() + ".txt");
                 var sbMessageFeed = new StringBuilder();
                 sbMessageFeed.Append(@"<?xml version=""1.0"" encoding=""UTF-8""?>	");
                 sbMessageFeed.AppendLine();

@@ -80,8 +80,7 @@ namespace Dalnetia
 		{
 			string iv = "0000000000000000";
 
-			byte[] plainData;
-			plainData = Encoding.UTF8.GetBytes(plaintext);
+			byte[] plainData = Encoding.UTF8.GetBytes(plaintext);
 
 			//The key needs to have a fixed Size. So, take a hash Value that always has same Length.
 			string S256key = SHA256(key).Substring(0, 16);
@@ -109,17 +108,14 @@ namespace Dalnetia
 
 		public string EncodeBase64(string text)
 		{
-			string encodedText;
 			byte[] textAsBytes = System.Text.Encoding.UTF8.GetBytes(text);
-			encodedText = Convert.ToBase64String(textAsBytes).ToString();
-			return encodedText;
+			return Convert.ToBase64String(textAsBytes);
 		}
 
 		public string DecodeBase64(string base64Data)
 		{
 			byte[] decBase64Bytes = Convert.FromBase64String(base64Data);
-			string returnValue = System.Text.Encoding.UTF8.GetString(decBase64Bytes);
-			return returnValue;
+			return System.Text.Encoding.UTF8.GetString(decBase64Bytes);
 		}
 
 		public string URLDecode(string Url)
@@ -157,7 +153,7 @@ namespace Dalnetia
 
 		public string Blowfish(string data, string salt)
 		{
-			return (string)CryptSharp.Crypter.Blowfish.Crypt(data, salt);
+			return CryptSharp.Crypter.Blowfish.Crypt(data, salt);
 		}
 	}
 }

@@ -26,14 +26,13 @@ namespace Dalnetia
             application.DefaultVersion = ExcelVersion.Excel2013;
             IWorkbook workbook = application.Workbooks.Create(1);
             IWorksheet worksheet = workbook.Worksheets[0];
-            string pfad = sName;                      
-            if (!File.Exists(pfad))
+            if (!File.Exists(sName))
             {
                 System.Windows.MessageBox.Show("Datei existiert nicht");
                 excelEngine.Dispose();
                 return false;
             }
-            using (StreamReader reader = new StreamReader(pfad, System.Text.Encoding.Default))
+            using (StreamReader reader = new StreamReader(sName, System.Text.Encoding.Default))
             {                
                 string line;
                 var trennX = trenn.ToCharArray();
@@ -55,7 +54,7 @@ namespace Dalnetia
                     zeile++;
                 }
             }
-            workbook.SaveAs(Path.ChangeExtension(pfad, "xlsx"));
+            workbook.SaveAs(Path.ChangeExtension(sName, "xlsx"));
             excelEngine.Dispose();
             return true;
         }     

@@ -83,12 +83,12 @@ namespace Dalnetia
                     }
                     else
                     {
-                        string dt = "";
+                        string separator = "";
                         this.URL = this.URL + "?";
                         foreach (Parameter s in Params)
                         {
-                            this.URL = this.URL + dt + s.ToString();
-                            dt = "&";
+                            this.URL = this.URL + separator + s.ToString();
+                            separator = "&";
                         }
                     }
 
@@ -109,7 +109,7 @@ namespace Dalnetia
         /// <returns></returns>
         public bool Send()
         {
-            WebClient _WebClient = new WebClient();
+            WebClient webClient = new WebClient();
             try
             {
                 // Prepare must run before the header is built so that the signed URL includes the
@@ -117,14 +117,14 @@ namespace Dalnetia
                 Prepare();
 
                 // A null proxy sends the request directly and bypasses any system proxy.
-                _WebClient.Proxy = null;
-                _WebClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
-                _WebClient.Headers.Add("User-Agent", "Dalnetia Warenwirtschaft (Language=dBase10)");
-                _WebClient.Headers.Add("accept", "application/xml");
+                webClient.Proxy = null;
+                webClient.Headers.Add("Content-Type", "application/x-www-form-urlencoded");
+                webClient.Headers.Add("User-Agent", "Dalnetia Warenwirtschaft (Language=dBase10)");
+                webClient.Headers.Add("accept", "application/xml");
                 // Building the header also sets normalizedURL and normalizedParameters, from which
                 // the download below builds its address. Timestamp and Nonce are used as they are
                 // set on the object; OAuthTimestamp and OAuthNonce can supply values.
-                _WebClient.Headers.Add("Authorization", OAuthRequestHeader(
+                webClient.Headers.Add("Authorization", OAuthRequestHeader(
                         this.URL,
                         ConsumerKey,
                         ConsumerSecret,
@@ -144,7 +144,7 @@ namespace Dalnetia
             }
             try
             {
-                this.Response = _WebClient.DownloadString(this.normalizedURL + "?" + this.normalizedParameters);
+                this.Response = webClient.DownloadString(this.normalizedURL + "?" + this.normalizedParameters);
                 // DownloadString returns only on a success response, so 200 is recorded.
                 this.Status = 200;
                 this.LastError = "";

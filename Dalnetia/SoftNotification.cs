@@ -261,26 +261,26 @@ namespace Dalnetia
         {
             // The screen is taken from Location before repositioning, so the notice appears on the
             // screen that contains that point.
-            Screen i = Screen.FromPoint(this.Location);
+            Screen screen = Screen.FromPoint(this.Location);
             switch (this.DisplayAnchor)
             {
                 case "BottomRight":
                     // WorkingArea excludes the taskbar. Example: a 1920x1040 area at 0,0 with a
                     // 300x95 form and margin 10 gives (1610, 935).
-                    this.Location = new Point(i.WorkingArea.Right - this.Width - this.DisplayMargin, i.WorkingArea.Bottom - this.Height - this.DisplayMargin);
+                    this.Location = new Point(screen.WorkingArea.Right - this.Width - this.DisplayMargin, screen.WorkingArea.Bottom - this.Height - this.DisplayMargin);
                     break;
                 case "BottomLeft":
-                    this.Location = new Point(i.WorkingArea.Left + this.DisplayMargin, i.WorkingArea.Bottom - this.Height - this.DisplayMargin);
+                    this.Location = new Point(screen.WorkingArea.Left + this.DisplayMargin, screen.WorkingArea.Bottom - this.Height - this.DisplayMargin);
                     break;
                 case "Center":
                     // The margin is ignored here. An anchor not listed leaves Location unchanged.
-                    this.Location = new Point((int)(i.WorkingArea.Left + i.WorkingArea.Width * 0.5 - this.Width * 0.5), (int)(i.WorkingArea.Top + i.WorkingArea.Height * 0.5 - this.Height * 0.5));
+                    this.Location = new Point((int)(screen.WorkingArea.Left + screen.WorkingArea.Width * 0.5 - this.Width * 0.5), (int)(screen.WorkingArea.Top + screen.WorkingArea.Height * 0.5 - this.Height * 0.5));
                     break;
                 case "TopLeft":
-                    this.Location = new Point(i.WorkingArea.Left + this.DisplayMargin, i.WorkingArea.Top + this.DisplayMargin);
+                    this.Location = new Point(screen.WorkingArea.Left + this.DisplayMargin, screen.WorkingArea.Top + this.DisplayMargin);
                     break;
                 case "TopRight":
-                    this.Location = new Point(i.WorkingArea.Right - this.Width - this.DisplayMargin, i.WorkingArea.Top + this.DisplayMargin);
+                    this.Location = new Point(screen.WorkingArea.Right - this.Width - this.DisplayMargin, screen.WorkingArea.Top + this.DisplayMargin);
                     break;
             }
 

@@ -112,7 +112,7 @@ namespace Dalnetia
         /// </summary>
         private int GetCurrentRowIndex(GetPosition pos)
         {
-            int curIndex = (int)-1;
+            int curIndex = -1;
             for (int i = 0; i < DgSpedit.Items.Count; ++i)
             {
                 DataGridRow itm = this.GetRowItem(i);
@@ -159,9 +159,9 @@ namespace Dalnetia
             this.Grdtype = LayoutData.GridType;
             this.gridfontstyle.ItemsSource = this.MyFontStyle;
             DgSpedit.ItemsSource = LayoutData;
-            var myData = Assembly.GetExecutingAssembly();
+            var assembly = Assembly.GetExecutingAssembly();
             #region prints
-            System.IO.Stream bmpStream = myData.GetManifestResourceStream("Dalnetia.Resources.accept.png");               
+            System.IO.Stream bmpStream = assembly.GetManifestResourceStream("Dalnetia.Resources.accept.png");               
             if (bmpStream != null)
             {
                 BitmapImage bmp = new BitmapImage();
@@ -174,12 +174,12 @@ namespace Dalnetia
             #region buttons
             BitmapImage bmpdown = new BitmapImage();
             bmpdown.BeginInit();
-            bmpdown.StreamSource = myData.GetManifestResourceStream("Dalnetia.Resources.move_down.png");              
+            bmpdown.StreamSource = assembly.GetManifestResourceStream("Dalnetia.Resources.move_down.png");              
             bmpdown.EndInit();
             this.bild0.Source = bmpdown;
             BitmapImage bmpup = new BitmapImage();
             bmpup.BeginInit();
-            bmpup.StreamSource = myData.GetManifestResourceStream("Dalnetia.Resources.move_up.png");                
+            bmpup.StreamSource = assembly.GetManifestResourceStream("Dalnetia.Resources.move_up.png");                
             bmpup.EndInit();
             this.bild1.Source = bmpup;
             #endregion
@@ -242,11 +242,10 @@ namespace Dalnetia
         private void ButtonReset_Click(object sender, RoutedEventArgs e)
         {
             string xml = xmlFile;
-            string y = new System.IO.FileInfo(xmlFile).Name;
+            string fileName = new System.IO.FileInfo(xmlFile).Name;
             string mypath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData);
             string productdir = mypath + "\\Dalnetia II\\local\\";
-            var test1 = Path.Combine(productdir, y);
-            string redefinitionFile = test1;
+            string redefinitionFile = Path.Combine(productdir, fileName);
             if (!File.Exists(redefinitionFile))
             {
                 MessageBox.Show("Datei mit Definition existert nicht", "Achtung");

@@ -17,7 +17,7 @@ namespace Dalnetia {
         public ColumnCollection() {
         }
 
-        public void GetColumns( string file, string gdrn ) {
+        public void GetColumns( string file, string grdname ) {
             // ClearItems raises a single Reset notification, so bound grids drop the old columns
             // before the new ones arrive.
             ClearItems();
@@ -30,7 +30,7 @@ namespace Dalnetia {
             for( var i = 0; i <= m - 1; i++ ) {
               // Every grid element must carry a name attribute, or this lookup throws a
               // NullReferenceException.
-              if( grids[ i ].Attributes.GetNamedItem( "name" ).Value == gdrn ) {
+              if( grids[ i ].Attributes.GetNamedItem( "name" ).Value == grdname ) {
                 FntSize = grids[ i ].Attributes.GetNamedItem( "fontsize" ) == null
                   ? "" : grids[ i ].Attributes.GetNamedItem( "fontsize" ).Value;
                 // Convert.ToBoolean accepts "True" or "False" in any letter case. Any other text
@@ -56,8 +56,7 @@ namespace Dalnetia {
                   element.Function = g.Attributes.GetNamedItem( "function" ).Value;
                   // Only the exact text "True" makes the column visible, so "true" or "1" give
                   // false. This matches what SaveColumns writes.
-                  element.Visible = g.Attributes.GetNamedItem( "visible" ).Value == "True"
-                    ? true : false;
+                  element.Visible = g.Attributes.GetNamedItem( "visible" ).Value == "True";
                   element.Paint = g.Attributes.GetNamedItem( "paint" ).Value;
                   element.Editortype = g.Attributes.GetNamedItem( "editortype" ) == null
                     ? 0 : Convert.ToInt32( g.Attributes.GetNamedItem( "editortype" ).Value );
@@ -88,11 +87,11 @@ namespace Dalnetia {
             XmlElement newlayout = ( XmlElement )layout.GetElementsByTagName( "layout" )[ 0 ];
             // One new grid takes the place of every grid of that name, or is added if there is none.
             XmlElement grid = layout.CreateElement( "grid" );
-            XmlNodeList grds = layout.GetElementsByTagName( "grid" );
+            XmlNodeList grids = layout.GetElementsByTagName( "grid" );
             // The list follows the document, so it is walked backwards while grids are removed.
-            for( var i = grds.Count - 1; i >= 0; i-- ) {
-                if( grds[ i ].Attributes.Count > 0  && grds[ i ].Attributes[ "name" ].Value == grdname ) {
-                    newlayout.RemoveChild( grds[ i ] );
+            for( var i = grids.Count - 1; i >= 0; i-- ) {
+                if( grids[ i ].Attributes.Count > 0  && grids[ i ].Attributes[ "name" ].Value == grdname ) {
+                    newlayout.RemoveChild( grids[ i ] );
                     newlayout.AppendChild( grid );
                 }
             }
@@ -160,15 +159,15 @@ namespace Dalnetia {
 
                 grid.AppendChild( newcolumn );
             }
-            XmlAttribute Xname = layout.CreateAttribute( "name" );
-            Xname.Value = grdname;
-            grid.Attributes.Append( Xname );
-            XmlAttribute f = layout.CreateAttribute( "fontsize" );
-            f.Value = fontsize;
-            grid.Attributes.Append( f );
-            XmlAttribute g = layout.CreateAttribute( "type" );
-            g.Value = grdtype;
-            grid.Attributes.Append( g );
+            XmlAttribute newName = layout.CreateAttribute( "name" );
+            newName.Value = grdname;
+            grid.Attributes.Append( newName );
+            XmlAttribute newFontsize = layout.CreateAttribute( "fontsize" );
+            newFontsize.Value = fontsize;
+            grid.Attributes.Append( newFontsize );
+            XmlAttribute newType = layout.CreateAttribute( "type" );
+            newType.Value = grdtype;
+            grid.Attributes.Append( newType );
             XmlAttribute newIndicator = layout.CreateAttribute( "indicator" );
             // A null indicator is stored as "False".
             newIndicator.Value = indicator == true ? "True" : "False";

@@ -54,7 +54,7 @@ namespace Dalnetia.xRechnung
                 ID = data.OrderReferenceID
             };
             //INvoice VK
-            var borgAdr = new PostalAddressClass()
+            var verkAdr = new PostalAddressClass()
             {
                 AdditionalStreetName = "",
                 CityName = data.VerkAdresse.Stadt,
@@ -68,13 +68,13 @@ namespace Dalnetia.xRechnung
             };
             // Starts as an empty string so the seller identification is always emitted, holding an
             // empty ID when PartyIdentificationID is absent or null in the JSON.
-            string dbdData = "";
+            string partyID = "";
             if (data.PartyIdentificationID != null)
             {
-                dbdData = data.PartyIdentificationID;
+                partyID = data.PartyIdentificationID;
             }
 
-            // The supplier party reuses borgAdr built above, so that address must be complete
+            // The supplier party reuses verkAdr built above, so that address must be complete
             // before this point.
             invoice.AccountingSupplierParty = new AccountingSupplierPartyClass()
             {
@@ -82,9 +82,9 @@ namespace Dalnetia.xRechnung
                 {
                     PartyIdentification = new PartyIdentificationClass()
                     {
-                        ID = dbdData
+                        ID = partyID
                     },
-                    PostalAddress = borgAdr,
+                    PostalAddress = verkAdr,
                     PartyTaxScheme = new PartyTaxSchemeClass()
                     {
                         CompanyID = data.MwstId,
@@ -332,7 +332,7 @@ namespace Dalnetia.xRechnung
                 }
                 // Price is set from Preis and the line total from PosWert independently, so the
                 // host must supply values that agree with quantity and discount.
-                var inlc = new InvoiceLineClass()
+                var invoiceLine = new InvoiceLineClass()
                 {
                     ID = Position.PosID,
                     InvoicedQuantity = new InvoicedQuantityClass()
@@ -394,7 +394,7 @@ namespace Dalnetia.xRechnung
                     
 
                 };
-                invoice.InvoiceLine.Add(inlc);
+                invoice.InvoiceLine.Add(invoiceLine);
             }
             
 
@@ -406,9 +406,9 @@ namespace Dalnetia.xRechnung
 
             // Prefixes must match the UBL namespaces that the Invoice model's serialization
             // attributes use, otherwise the serializer picks its own prefixes.
-            xmlNs.Add("ubl", "urn:oasis:names:specification:ubl:schema:xsd:Invoice-2");
-            xmlNs.Add("cac", "urn:oasis:names:specification:ubl:schema:xsd:CommonAggregateComponents-2");
-            xmlNs.Add("cbc", "urn:oasis:names:specification:ubl:schema:xsd:CommonBasicComponents-2");
+            xmlNs.Add("ubl", Ubl.Invoice);
+            xmlNs.Add("cac", Ubl.Cac);
+            xmlNs.Add("cbc", Ubl.Cbc);
 
             // Creating an XmlSerializer for a type builds its serialization code at runtime, so
             // each call pays that cost.
