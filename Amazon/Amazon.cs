@@ -116,10 +116,10 @@ namespace Amazon
                 ServerResponse += "Caught Exception: " + ex.Message;
                 ServerResponse += "Response Status Code: " + ex.StatusCode;
                 ServerResponse += "Error Code: " + ex.ErrorCode;
-                ServerResponse += "" + "Error Type: " + ex.ErrorType;
-                ServerResponse += "" + "Request ID: " + ex.RequestId;
-                ServerResponse += "" + "XML: " + ex.XML;
-                ServerResponse += "" + "ResponseHeaderMetadata: " + ex.ResponseHeaderMetadata;
+                ServerResponse += "Error Type: " + ex.ErrorType;
+                ServerResponse += "Request ID: " + ex.RequestId;
+                ServerResponse += "XML: " + ex.XML;
+                ServerResponse += "ResponseHeaderMetadata: " + ex.ResponseHeaderMetadata;
             }
             
             

@@ -65,18 +65,15 @@ namespace TemplateEditor
                         if (outputdiv != null && outputdiv.Text != "") break;
                         System.Threading.Thread.Sleep(1000);
                     }
-                    catch (NoSuchElementException ex)
+                    catch (NoSuchElementException)
                     {
-                        string test = ex.Message;
                     }
                 }
 
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string test = ex.Message;
-                
                 // Any other exception, also a missing title field or title, ends the wait.
                 this._retString = "";
             }
